@@ -72,7 +72,8 @@ public class GeneratorManager : MonoBehaviour
 
     public void LevelWasLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode sceneMode)
     {
-        StartCoroutine(StartWaitingCoroutine());
+        if (scene.name.Contains("generative"))
+            StartCoroutine(StartWaitingCoroutine());
     }
 
     public IEnumerator StartWaitingCoroutine()

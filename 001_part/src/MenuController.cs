@@ -55,6 +55,8 @@ public class MenuController : MonoBehaviour
         if (GameObject.Find("light_and_menu_controller") != null)
             menuRefs = (MenuRefController) GameObject.Find("light_and_menu_controller")
                 .GetComponent(typeof(MenuRefController));
+        if (menuRefs != null)
+            gameManCalc = menuRefs.gameManCalc;
         levelNavigator = (LevelNavigator) GetComponent(typeof(LevelNavigator));
 
         currentScene = SceneManager.GetActiveScene();
@@ -98,8 +100,8 @@ public class MenuController : MonoBehaviour
 
         // On the hint button itself, the button shows as used once every possible solution is
         // found; -9999 from GetPossibleSolutionsAmount skips this check.
-        if (GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button") != null &&
-            gameObject.GetInstanceID() == GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button")
+        if (GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button") != null &&
+            gameObject.GetInstanceID() == GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button")
                 .GetInstanceID() && MainGameControl.control.GetPossibleSolutionsAmount() != -9999 &&
             MainGameControl.control.GetSolutionsFoundAmount() == MainGameControl.control.GetPossibleSolutionsAmount())
             gameObject.GetComponent<Animator>().SetBool("isHintUsed", true);
@@ -280,8 +282,7 @@ public class MenuController : MonoBehaviour
         {
             if (thisAnimator != null)
                 thisAnimator.SetBool("showMenu", true);
-            // This reads the local gameManCalc field, which Start never fills, so here only the
-            // scene_04 branch pauses the game.
+            // gameManCalc is the level's calculator from menuRefs; it stays null outside levels.
             if (gameManCalc != null)
                 gameManCalc.PauseGame();
         }
@@ -412,8 +413,8 @@ public class MenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// The out-of-lives menu pauses through menuRefs.gameManCalc directly, since ActivateThisMenu
-    /// may not pause.
+    /// The out-of-lives menu pauses through menuRefs.gameManCalc, as ActivateThisMenu does outside
+    /// scene_04.
     /// </summary>
     public virtual void ActivateAdMenu()
     {
@@ -425,14 +426,14 @@ public class MenuController : MonoBehaviour
     public virtual void DeActivateGUI()
     {
         menuRefs.pauseMenuAnimator.SetBool("isMenuDisabled", true);
-        GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button").GetComponent<Animator>()
+        GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button").GetComponent<Animator>()
             .SetBool("isHintDisabled", true);
     }
 
     public virtual void ActivateGUI()
     {
         menuRefs.pauseMenuAnimator.SetBool("isMenuDisabled", false);
-        GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button").GetComponent<Animator>()
+        GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button").GetComponent<Animator>()
             .SetBool("isHintDisabled", false);
     }
 
@@ -499,8 +500,8 @@ public class MenuController : MonoBehaviour
             }
 
             isHintUsed = true;
-            if (GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button") != null)
-                GameObject.Find(Camera.main.gameObject.name + "top_menu_level/hint_button").GetComponent<Animator>()
+            if (GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button") != null)
+                GameObject.Find(Camera.main.gameObject.name + "/top_menu_level/hint_button").GetComponent<Animator>()
                     .SetBool("isHintUsed", true);
             var localAnalyticsEvent = new Dictionary<string, object>();
             Analytics.CustomEvent("Hint used", localAnalyticsEvent);

@@ -321,6 +321,8 @@ public class SolutionAlgo : MonoBehaviour {
   // - solutionCount/possibleSolutionsAmount 
   // - highestScore
   public virtual void UpdateMainGameControl() {
+    MainGameControl.control.solutionCount = solutionCount;
+
     // [1] Update highest score 
     var highestScoreUpdate = lvlId + ", " + highestScore;
     // Index gets invalidated everytime when scene_01 or scene_02 is replayed so check 
