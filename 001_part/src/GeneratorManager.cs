@@ -74,6 +74,8 @@ public class GeneratorManager : MonoBehaviour
     {
         if (scene.name.Contains("generative"))
             StartCoroutine(StartWaitingCoroutine());
+        else
+            isGenerating = false;
     }
 
     public IEnumerator StartWaitingCoroutine()
@@ -389,8 +391,11 @@ public class GeneratorManager : MonoBehaviour
                 {
                     int i1 = Random.Range(0, numbers.Length);
                     int i2 = Random.Range(0, numbers.Length);
+                    int tries = 0;
 
-                    while (i1 == i2 || Mathf.Abs(i1 - i2) == 1 || solAlgo.calc.CheckForInBetweenOperator(numbers[i1].transform.position, numbers[i2].transform.position))
+                    // Every non-adjacent pair may already have an operator in between, so after 100
+                    // draws any non-adjacent pair is taken.
+                    while (i1 == i2 || Mathf.Abs(i1 - i2) == 1 || (tries++ < 100 && solAlgo.calc.CheckForInBetweenOperator(numbers[i1].transform.position, numbers[i2].transform.position)))
                     {
                         i1 = Random.Range(0, numbers.Length);
                         i2 = Random.Range(0, numbers.Length);
