@@ -57,6 +57,11 @@ namespace UnityEngine
             GameObject go = prefab as GameObject ?? ((Component)(Object)prefab).gameObject;
             objects.Remove(go);
             go.isAsset = true;
+            foreach (Component c in go.components)
+            {
+                c.awoken = c.live = c.started = false;
+                if (c is MonoBehaviour b) scripts.Remove(b);
+            }
             foreach (Transform child in go.transform.children) Prefab(child.gameObject);
             return prefab;
         }
@@ -223,7 +228,7 @@ namespace UnityEngine
 
         internal static void Report(MonoBehaviour b, string where, Exception e)
         {
-            string line = b.GetType().Name + "." + where + " on " + b.name + ": " + e;
+            string line = (b == null ? "" : b.GetType().Name + ".") + where + (b == null ? "" : " on " + b.name) + ": " + e;
             Exceptions.Add(line);
             Log.WriteLine(line);
         }

@@ -167,6 +167,18 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return Array.ConvertAll(GetComponentsInChildren(typeof(T)), c => (T)(object)c); }
 
+        // Calls the named method, private or public, on every script of this object.
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (Component c in components.ToArray())
+            {
+                if (!(c is MonoBehaviour)) continue;
+                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1))
+                        m.Invoke(c, value == null ? null : new[] { value });
+            }
+        }
+
         // "a/b/c" is an object c whose parent is b whose parent is a; a leading "/" anchors at a root.
         public static GameObject Find(string name)
         {
@@ -252,7 +264,12 @@ namespace UnityEngine
                     if (value is Object o && map.TryGetValue(o, out Object mapped))
                         f.SetValue(this, mapped);
                     else if (value is Object[] objects)
-                        f.SetValue(this, Array.ConvertAll(objects, x => x != null && map.ContainsKey(x) ? map[x] : x));
+                    {
+                        var copy = (Object[])objects.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                            if (copy[i] != null && map.TryGetValue(copy[i], out Object item)) copy[i] = item;
+                        f.SetValue(this, copy);
+                    }
                     else if (value is ICloneable cloneable && !(value is string))
                         f.SetValue(this, cloneable.Clone());
                     else if (value != null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))

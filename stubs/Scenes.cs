@@ -39,7 +39,12 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseLoaded(Scene scene)
         {
-            if (sceneLoaded != null) sceneLoaded(scene, LoadSceneMode.Single);
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try { handler(scene, LoadSceneMode.Single); }
+                catch (System.Exception e) { Host.Report(handler.Target as MonoBehaviour, handler.Method.Name, e); }
+            }
         }
     }
 }

@@ -13,7 +13,15 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+        // A listener that throws is reported, and the others still run.
+        public void Invoke()
+        {
+            foreach (UnityAction call in listeners.ToArray())
+            {
+                try { call(); }
+                catch (System.Exception e) { Host.Report(null, "onClick", e); }
+            }
+        }
         public object Clone() { var copy = (UnityEvent)MemberwiseClone(); copy.listeners = new List<UnityAction>(listeners); return copy; }
     }
 }
