@@ -468,8 +468,8 @@ public class MenuController : MonoBehaviour
 
     public virtual void ContinueAfterAddingLives()
     {
-        if (menuRefs.levelNavigator != null)
-            menuRefs.levelNavigator.RestartThisLevel();
+        if (levelNavigator != null)
+            levelNavigator.RestartThisLevel();
         menuRefs.gameManCalc.UnpauseGame();
     }
 
