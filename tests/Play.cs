@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// A player's run through the example program: its scenes, frames and commands, on a levels
+/// layout the test gives, with a data folder of its own.
+/// </summary>
+public class Play
+{
+	/// <summary>Levels 1 to 6 as the example ships them, and a few more.</summary>
+	public const string Levels = @"
+level 1 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0
+level 2 2@-2,0 -@-1,0 1@0,0 -@1,0 1@2,0
+level 3 6@-2,0 ÷@-1,0 3@0,0 -@1,0 2@2,0
+level 4 1/2@-2,0 ×@-1,0 4@0,0 -@1,0 2@2,0
+level 5 1@-1.5,1.5 -@0,1.5 2@1.5,1.5 -@1.5,0 3@1.5,-1.5 +@0,-1.5 4@-1.5,-1.5 ×@-1.5,0
+level 6 1@-1.5,1.5 +@0,1.5 2@1.5,1.5 -@1.5,0 3@1.5,-1.5 +@0,-1.5 -1@-1.5,-1.5 ×@-1.5,0
+level 7 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0
+";
+
+	public readonly string Data;
+	public Session Session;
+
+	public Play(string levels = Levels, string data = null, int reachedLevel = 0)
+	{
+		Data = data ?? Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName());
+		Directory.CreateDirectory(Data);
+		if (reachedLevel > 0)
+			File.WriteAllText(Path.Combine(Data, "playerData.dat"), "{\"reachedLevel\":" + reachedLevel + "}");
+		Host.Log = TextWriter.Null;
+		MainGameControl.cameFromLevel = 0;
+		UnityPurchasing.PaysForTests = false;
+		VibrationManager.Vibrations.Clear();
+		Analytics.Events.Clear();
+		Session = new Session(levels, Data);
+	}
+
+	public Play Do(params string[] commands)
+	{
+		foreach (string c in commands) Session.Run(c);
+		return this;
+	}
+
+	/// <summary>From the first start: the start button, then the level's button.</summary>
+	public Play OpenLevel(int level)
+	{
+		return Do("tap start_game_button", "frames 60", "tap Canvas/level_buttons/level_button_" + level.ToString("00"), "frames 30");
+	}
+
+	/// <summary>Drags one finger through the points, resting two frames on each, then lifts.</summary>
+	public Play Drag(params float[] xy)
+	{
+		for (int i = 0; i < xy.Length; i += 2)
+			Do(FormattableString.Invariant($"touch {xy[i]} {xy[i + 1]}"), FormattableString.Invariant($"touch {xy[i]} {xy[i + 1]}"));
+		return Do("lift");
+	}
+
+	public static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no active object at " + path);
+		return go;
+	}
+
+	public static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+
+	public static bool Param(string path, string name) { return Find(path).GetComponent<Animator>().GetBool(name); }
+
+	public static PlayerData Saved { get { return MainGameControl.control.thisPlayerData; } }
+
+	public string SavedFile { get { return File.ReadAllText(Path.Combine(Data, "playerData.dat")); } }
+
+	public static Calculator Calc { get { return Find("GameManager").GetComponent<Calculator>(); } }
+
+	public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+	public static void Clean() { Assert.Empty(Host.Exceptions); }
+}
