@@ -80,8 +80,10 @@ namespace UnityEngine.Purchasing
         {
             var controller = new StoreController(listener);
             foreach (string id in builder.ids)
-                if (Prices.TryGetValue(id, out string price))
-                    controller.products.all.Add(new Product { definition = new ProductDefinition { id = id }, metadata = new ProductMetadata { localizedPriceString = price } });
+            {
+                Prices.TryGetValue(id, out string price);
+                controller.products.all.Add(new Product { definition = new ProductDefinition { id = id }, metadata = new ProductMetadata { localizedPriceString = price } });
+            }
             if (controller.products.all.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
             else listener.OnInitialized(controller, null);
         }

@@ -9,8 +9,8 @@ public class CalculatorTests
 {
 	static Calculator NewCalculator()
 	{
-		Host.Reset();
-		return new GameObject("GameManager").AddComponent<Calculator>();
+		new Play().OpenLevel(1);
+		return Play.Calc;
 	}
 
 	[Theory]
