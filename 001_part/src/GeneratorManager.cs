@@ -376,12 +376,12 @@ public class GeneratorManager : MonoBehaviour
         {
             while (occupiedNumPositions.IndexOf(position) != -1 || occupiedOperPositions.IndexOf(position) != -1)
             {
-                // Keeps t strictly inside the segment, 0.2 to 0.8, so an operator never lands on a
-                // number.
-                while (t > 1 - divisibleBy || t < divisibleBy)
+                // Each retry draws a new t strictly inside the segment, 0.2 to 0.8, so an operator
+                // never lands on a number and a taken spot is not tried again and again.
+                do
                 {
                     t = RoundNumberToNearest(Random.value, divisibleBy);
-                }
+                } while (t > 1 - divisibleBy || t < divisibleBy);
 
                 // The first n-1 operators go between consecutive numbers; the extras use random
                 // non-adjacent pairs with no operator already between them.
