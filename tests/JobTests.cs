@@ -162,6 +162,7 @@ public class JobTests
 
 		play.Do("tap Canvas/level_buttons/level_button_02", "frames 3");
 		Assert.True(Play.Param("LevelTransitioner/lvl_transition", "showMenu"));
+		Assert.Equal(Play.Find("Canvas/level_buttons/level_button_02").transform.position.y, Play.Find("LevelTransitioner/lvl_transition").transform.position.y);
 		Assert.Contains(Play.Text("LevelTransitioner/loading_stuff/loading_text"), new[] { "ALIGNING THE PLANETS", "COUNTING DOWN TO ZERO", "CHARTING THE STARS" });
 		Assert.StartsWith("Loading.", Play.Text("loading_text_02"));
 		play.Do("frames 30");
@@ -331,6 +332,10 @@ public class JobTests
 		Assert.StartsWith("Great!", Play.Text("rate_us_paragraph"));
 		play.Do("tap rateusmenu/yes_two");
 		Assert.Contains("market://details?id=", Host.OpenedUrls.Single());
+		MainGameControl.control.updateZeroReached = true;
+		play.Do("tap Canvas/level_buttons/level_button_21", "frames 30", "tap pause_menu_panel/level_select_button", "frames 40", "tap rateusmenu/no_one");
+		Assert.StartsWith("Aww", Play.Text("rate_us_paragraph"));
+		Assert.True(Play.Find("rateusmenu/yes_three").activeSelf);
 		Play.Clean();
 	}
 
