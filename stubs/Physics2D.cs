@@ -2,6 +2,7 @@
 // objects' world positions, point overlaps and ray casts with layer masks.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -91,13 +92,13 @@ namespace UnityEngine
                         if (c.enabled) yield return c;
         }
 
-        /// <summary>Every collider under the point, the lowest z first.</summary>
+        /// <summary>Every collider under the point, the lowest z first (then in the order they were made).</summary>
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = -5)
         {
             var found = new List<Collider2D>();
             foreach (Collider2D c in Colliders(layerMask))
                 if (c.Contains(point)) found.Add(c);
-            return SortBy(found, c => c.transform.position.z).ToArray();
+            return found.OrderBy(c => c.transform.position.z).ToArray();
         }
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = -5)
@@ -117,24 +118,13 @@ namespace UnityEngine
                 if (d >= 0 && d <= distance)
                     hits.Add(new RaycastHit2D { collider = c, distance = d, point = origin + dir * d });
             }
-            return SortBy(hits, h => h.distance).ToArray();
+            return hits.OrderBy(h => h.distance).ToArray();
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = -5)
         {
             RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask);
             return all.Length > 0 ? all[0] : new RaycastHit2D();
-        }
-
-        static List<T> SortBy<T>(List<T> items, Func<T, float> key)
-        {
-            var sorted = new List<T>(items);
-            // A stable sort keeps the order the objects were made in among equals.
-            var order = new List<int>();
-            for (int i = 0; i < sorted.Count; i++) order.Add(i);
-            order.Sort((a, b) => key(items[a]) != key(items[b]) ? key(items[a]).CompareTo(key(items[b])) : a.CompareTo(b));
-            for (int i = 0; i < order.Count; i++) sorted[i] = items[order[i]];
-            return sorted;
         }
     }
 }

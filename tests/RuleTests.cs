@@ -172,6 +172,13 @@ public class RuleTests
 		Play.Clean();
 	}
 
+	// Plays level 5 along the path and comes back to the map while the transition still covers it.
+	static Play BackFromLevel5(params float[] path)
+	{
+		return new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(path)
+			.Do("frames 200", "tap horoscope_menu_parent/continue_button", "frames 15");
+	}
+
 	[Fact]
 	public void LevelButtonsShowEachStatus()
 	{
@@ -180,8 +187,7 @@ public class RuleTests
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_02/zero_reached", "isStatusIrrelevantTri"));
 
 		// B -> A -> D -> C reaches the largest result, 7: no level is unlocked.
-		play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(1.5f, 1.5f, 0, 1.5f, -1.5f, 1.5f, -1.5f, 0, -1.5f, -1.5f, 0, -1.5f, 1.5f, -1.5f)
-			.Do("frames 200", "tap horoscope_menu_parent/continue_button", "frames 15");
+		play = BackFromLevel5(1.5f, 1.5f, 0, 1.5f, -1.5f, 1.5f, -1.5f, 0, -1.5f, -1.5f, 0, -1.5f, 1.5f, -1.5f);
 		Assert.Equal(5, Play.Saved.reachedLevel);
 		Assert.False(Play.Param("Canvas/level_buttons/level_button_05/biggest_difference", "isStatusActive 0"));
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_06/multiple_solutions", "isStatusIrrelevantTri"));
@@ -192,8 +198,7 @@ public class RuleTests
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_05/button_bg", "shouldPopBtn"));
 		Assert.False(MainGameControl.control.updateHighestScore);
 
-		play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(SquareToZero)
-			.Do("frames 200", "tap horoscope_menu_parent/continue_button", "frames 15");
+		play = BackFromLevel5(SquareToZero);
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_06/zero_reached", "isStatusIrrelevantTri"));
 		Assert.False(Play.Param("Canvas/level_buttons/level_button_06/button_bg", "shouldPopBtn"));
 		Assert.False(Play.Param("Canvas/level_buttons/level_button_05/zero_reached", "isStatusActive 0"));
