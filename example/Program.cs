@@ -37,6 +37,7 @@ public static class Program
 			if (line.Trim() == "quit") break;
 			Console.Write(session.Run(line));
 		}
+		if (Host.QuitRequested) Console.WriteLine("quit");
 		return 0;
 	}
 }
@@ -88,9 +89,10 @@ public class Session
 	{
 		float[] xy = Numbers(at);
 		Camera cam = Camera.main;
-		float half = cam != null ? cam.orthographicSize : 5f, aspect = cam != null ? cam.aspect : (float)Screen.width / Screen.height;
-		var pixel = new Vector2(Screen.width / 2f * (1 + xy[0] / (half * aspect)), Screen.height / 2f * (1 + xy[1] / half));
-		Host.Touches = new[] { new Touch { position = pixel, deltaPosition = finger.HasValue ? pixel - finger.Value : Vector2.zero, phase = finger.HasValue ? TouchPhase.Moved : TouchPhase.Began } };
+		var pixel = new Vector2(Screen.width / 2f * (1 + xy[0] / (cam.orthographicSize * cam.aspect)), Screen.height / 2f * (1 + xy[1] / cam.orthographicSize));
+		Vector2 delta = finger.HasValue ? pixel - finger.Value : Vector2.zero;
+		TouchPhase phase = !finger.HasValue ? TouchPhase.Began : delta.magnitude == 0 ? TouchPhase.Stationary : TouchPhase.Moved;
+		Host.Touches = new[] { new Touch { position = pixel, deltaPosition = delta, phase = phase } };
 		finger = pixel;
 		Frame();
 	}
@@ -124,13 +126,10 @@ public class Session
 	// The few animations the code waits on, in the plainest way, and the animation events.
 	void Animate()
 	{
-		if (LevelTransitioner.transitioner != null)
-		{
-			RectTransform overlay = LevelTransitioner.transitioner.thisRect;
-			bool grow = overlay.GetComponent<Animator>().GetBool("showMenu");
-			float size = Mathf.Clamp01((overlay.sizeDelta.x + (grow ? 2f : -2f)) / 30f) * 30f;
-			overlay.sizeDelta = new Vector2(size, size);
-		}
+		RectTransform overlay = LevelTransitioner.transitioner.thisRect;
+		bool grow = overlay.GetComponent<Animator>().GetBool("showMenu");
+		float size = Mathf.Clamp01((overlay.sizeDelta.x + (grow ? 2f : -2f)) / 30f) * 30f;
+		overlay.sizeDelta = new Vector2(size, size);
 		foreach (GameObject go in Host.Objects.ToArray())
 		{
 			if (!go.activeInHierarchy) continue;
@@ -198,7 +197,6 @@ public class Session
 			s.Append("ui sound: ").Append(UIsounds.uiSoundsScript.audioSource.clip.name).Append('\n');
 		if (AudioMixerSnapshot.Current != null) s.Append("snapshot: ").Append(AudioMixerSnapshot.Current.name).Append('\n');
 		for (; shownExceptions < Host.Exceptions.Count; shownExceptions++) s.Append("exception: ").Append(Host.Exceptions[shownExceptions].Split('\n')[0]).Append('\n');
-		if (Host.QuitRequested) s.Append("quit\n");
 		return s.ToString();
 	}
 

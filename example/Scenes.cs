@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Purchasing;
@@ -29,11 +28,11 @@ public class Scenes
 	readonly AudioClip lvlMusic = Clip("level_music"), lvlSelMusic = Clip("level_select_music"), transition = Clip("music_transition");
 	readonly TextAsset emojiList;
 
-	/// <summary>Registers the build: level_select, the levels, generative, title_screen.</summary>
+	/// <summary>Registers the build: level_select, the levels, title_screen, generative.</summary>
 	public Scenes(string levelsText, string emojiListText)
 	{
 		levels = ParseLevels(levelsText);
-		generativeIndex = levels.Count + 1;
+		generativeIndex = levels.Count + 2;
 		emojiList = new TextAsset(emojiListText);
 		int largest = 5;
 		foreach (List<string[]> level in levels) largest = Math.Max(largest, level.Count);
@@ -50,8 +49,8 @@ public class Scenes
 			int index = i;
 			Host.RegisterScene("scene_" + index.ToString("00"), () => BuildLevel(index, levels[index - 1]));
 		}
-		Host.RegisterScene("generative", () => BuildLevel(generativeIndex, new List<string[]>()));
 		Host.RegisterScene("title_screen", BuildTitle);
+		Host.RegisterScene("generative", () => BuildLevel(generativeIndex, new List<string[]>()));
 	}
 
 	/// <summary>`level N VALUE@X,Y ...` a line; blank lines and # comments are skipped.</summary>
@@ -112,8 +111,6 @@ public class Scenes
 		return go;
 	}
 
-	static Animator Anim(GameObject go) { return go.GetComponent<Animator>() ?? go.AddComponent<Animator>(); }
-
 	void MakePrefabs()
 	{
 		starPrefab = Make("star", null, typeof(SpriteRenderer), typeof(Animator));
@@ -121,7 +118,7 @@ public class Scenes
 		Host.Prefab(starPrefab);
 
 		smartMenuPrefab = Make("smart_menu", null, typeof(Animator), typeof(MenuKiller));
-		Anim(smartMenuPrefab).SetBool("showMenu", true);
+		smartMenuPrefab.GetComponent<Animator>().SetBool("showMenu", true);
 		Transform menu = Ui("smart_menu_one_parent", smartMenuPrefab.transform).transform;
 		Label("smart_menu_one_title", menu, "");
 		Label("smart_menu_one_paragraph", menu, "");
@@ -131,7 +128,7 @@ public class Scenes
 		Host.Prefab(smartMenuPrefab);
 
 		foreach (string value in new[] { "1", "-1", "0", "1/2" })
-			numberPrefabs[value] = Host.Prefab(Planet(value, 0, 0, null));
+			numberPrefabs[value] = Host.Prefab(Planet(value, 0, 0));
 		foreach (string sign in new[] { "-", "+", "×", "÷", "^", "√" })
 			operatorPrefabs[sign] = Host.Prefab(Operator(sign, 0, 0));
 	}
@@ -140,7 +137,7 @@ public class Scenes
 	/// A number planet under the parent that spins and wobbles; a fraction's parent is named
 	/// "fraction_number" and its texts are numerator, dash and denominator.
 	/// </summary>
-	GameObject Planet(string value, float x, float y, Color? color)
+	GameObject Planet(string value, float x, float y)
 	{
 		string[] fraction = value.Split('/');
 		GameObject holder = Make(fraction.Length == 2 ? "fraction_number" : "number", null, typeof(Animator), typeof(NumberSounds));
@@ -150,7 +147,7 @@ public class Scenes
 		planet.layer = IntegerLayer;
 		planet.GetComponent<SpriteRenderer>().sprite = blank;
 		planet.GetComponent<AudioSource>().volume = 0.5f;
-		planet.AddComponent<ColorDecider>().planetColor = color ?? new Color(0.3f, 0.6f, 1f);
+		planet.AddComponent<ColorDecider>().planetColor = new Color(0.3f, 0.6f, 1f);
 		GameObject ring = Make("active_ring", planet.transform, typeof(SpriteRenderer), typeof(Animator));
 		ring.tag = TagLibrary.activeRing;
 		Transform canvas = Ui("canvas_01", planet.transform, typeof(Canvas)).transform;
@@ -188,7 +185,7 @@ public class Scenes
 		GameObject music = Make("MusicPlayer", null, typeof(AudioSource));
 		MusicPlayer player = music.AddComponent<MusicPlayer>();
 		player.celebration = Make("celebration_music", music.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-		player.uiSounds = sounds.audioSource;
+		player.celebration.clip = Clip("celebration_music");
 		player.musicTransition = transition;
 		player.lvlMusic = lvlMusic;
 		player.lvlSelMusic = lvlSelMusic;
@@ -210,6 +207,7 @@ public class Scenes
 	GameObject BuildGameManager()
 	{
 		GameObject manager = Make("GameManager", null, typeof(AudioSource), typeof(Vibrator));
+		manager.GetComponent<AudioSource>().clip = Clip("celebration");
 		Calculator calc = manager.AddComponent<Calculator>();
 		calc.operatorLayerMask = 1 << OperatorLayer;
 		calc.integerLayerMask = 1 << IntegerLayer;
@@ -410,6 +408,8 @@ public class Scenes
 			Label("level_id", Ui("level_id_text", button.transform).transform, i.ToString());
 			button.AddComponent<UpdateLevelStatus>();
 		}
+		// The map's top is the top level button's height.
+		cam.GetComponent<LevelSelectCameraMover>().maxCamPosition = 3 * (levels.Count - 1);
 		ButtonObject("infinity_button", canvas.transform, b => b.GetComponent<LevelNavigator>().GoToThisLevel(generativeIndex), typeof(LevelNavigator))
 			.transform.position = new Vector3(0, 3 * levels.Count, 0);
 
@@ -417,7 +417,6 @@ public class Scenes
 		ButtonObject("clear_level_button", debug.transform, b => debug.GetComponent<DebuggerController>().ClearLevelReached());
 		ButtonObject("latest_level_button", debug.transform, b => debug.GetComponent<DebuggerController>().GoToLatestLevel());
 		ButtonObject("clear_everything_button", debug.transform, b => debug.GetComponent<DebuggerController>().ClearEverything());
-		debug.SetActive(Debug.isDebugBuild);
 	}
 
 	void BuildLevel(int index, List<string[]> items)
@@ -434,7 +433,7 @@ public class Scenes
 		foreach (string[] item in items)
 		{
 			if (IsOperator(item[0])) Operator(item[0], F(item[1]), F(item[2]));
-			else Planet(item[0], F(item[1]), F(item[2]), null);
+			else Planet(item[0], F(item[1]), F(item[2]));
 		}
 		if (index != generativeIndex) return;
 		GeneratorManager generator = Make("GeneratorManager", null).AddComponent<GeneratorManager>();

@@ -11,9 +11,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        float fixedAspect;
 
-        public float aspect { get { return fixedAspect > 0 ? fixedAspect : (float)Screen.width / Screen.height; } set { fixedAspect = value; } }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
@@ -35,15 +34,6 @@ namespace UnityEngine
                 at.x + (p.x / Screen.width * 2 - 1) * orthographicSize * aspect,
                 at.y + (p.y / Screen.height * 2 - 1) * orthographicSize,
                 at.z + p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 at = transform.position;
-            return new Vector3(
-                ((w.x - at.x) / (orthographicSize * aspect) + 1) / 2 * Screen.width,
-                ((w.y - at.y) / orthographicSize + 1) / 2 * Screen.height,
-                w.z - at.z);
         }
     }
 
@@ -180,7 +170,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = new Color(1, 1, 1, 1);
     }
 
     public class LineRenderer : Renderer
@@ -250,7 +239,8 @@ namespace UnityEngine
             set { offset = value; since = Time.time; }
         }
 
-        public void Play() { isPlaying = true; since = Time.time; }
+        /// <summary>Without a clip nothing plays.</summary>
+        public void Play() { isPlaying = clip != null; since = Time.time; }
         public void PlayScheduled(double time) { Play(); }
         public void Stop() { offset = 0; isPlaying = false; }
     }

@@ -394,7 +394,6 @@ namespace UnityEngine
         }
 
         public void Translate(float x, float y, float z) { local += new Vector3(x, y, z); }
-        public void Translate(Vector3 translation) { local += translation; }
 
         // Looks among the children, inactive ones included.
         public Transform Find(string path)

@@ -16,9 +16,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-
-        internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
+        internal Vector2 Center { get { return transform.position; } }
 
         internal virtual bool Contains(Vector2 p) { return false; }
 
@@ -79,7 +77,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public float distance;
-        public Vector2 point;
     }
 
     public static class Physics2D
@@ -116,7 +113,7 @@ namespace UnityEngine
             {
                 float d = c.Hit(origin, dir);
                 if (d >= 0 && d <= distance)
-                    hits.Add(new RaycastHit2D { collider = c, distance = d, point = origin + dir * d });
+                    hits.Add(new RaycastHit2D { collider = c, distance = d });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

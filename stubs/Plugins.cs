@@ -5,12 +5,10 @@ using UnityEngine;
 
 public static class VibrationManager
 {
-    /// <summary>Whether the device has a vibrator; the host may set it.</summary>
-    public static bool DeviceHasVibrator = true;
     /// <summary>Each vibration asked for: "100 ms" or "pattern 10,100 repeat -1".</summary>
     public static readonly List<string> Vibrations = new List<string>();
 
-    public static bool HasVibrator() { return DeviceHasVibrator; }
+    public static bool HasVibrator() { return true; }
     public static void Vibrate(long milliseconds) { Vibrations.Add(milliseconds + " ms"); }
     public static void Vibrate(long[] pattern, int repeat) { Vibrations.Add("pattern " + string.Join(",", pattern) + " repeat " + repeat); }
 }

@@ -49,10 +49,7 @@ namespace UnityEngine.Purchasing
         public Product WithID(string id) { return all.Find(p => p.definition.id == id); }
     }
 
-    public class PurchaseEventArgs
-    {
-        public Product purchasedProduct { get; internal set; }
-    }
+    public class PurchaseEventArgs { }
 
     public class StandardPurchasingModule
     {
@@ -101,7 +98,7 @@ namespace UnityEngine.Purchasing
                 Product product = products.WithID(productId);
                 if (product == null) listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
                 else if (!PaysForTests) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                else listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                else listener.ProcessPurchase(new PurchaseEventArgs());
             }
         }
     }

@@ -44,6 +44,7 @@ public class JobTests
 		Assert.All(GameObject.FindGameObjectsWithTag("Integer"), p => Assert.True(p.transform.parent.GetComponent<Animator>().GetBool("shouldRotate")));
 		Assert.Contains("pattern 10,100,50,100,50,500 repeat -1", VibrationManager.Vibrations);
 		Assert.Equal("celebrate", AudioMixerSnapshot.Current.name);
+		Assert.True(Play.Find("GameManager").GetComponent<AudioSource>().isPlaying);
 		Assert.Equal(6, Play.Saved.reachedLevel);
 		Assert.Contains("\"reachedLevel\":6", play.SavedFile);
 		Assert.Contains("5 | (-1.5,1.5,0.0)(1.5,1.5,0.0)(1.5,-1.5,0.0)(-1.5,-1.5,0.0)", play.SavedFile);
@@ -113,8 +114,11 @@ public class JobTests
 		string layout = Layout();
 		play.Do("tap generative_menu_parent/start_button", "tap pause_menu_panel/restart_button_onmenu", "frames 60");
 		Assert.Equal(layout, Layout());
-		GeneratorManager.genManager.shouldSetSeed = true;
-		play.Do("tap pause_menu_panel/restart_button_onmenu", "frames 60");
+		play.LinkToZero().Do("frames 200");
+		Assert.Equal("ZERO REACHED!", Play.Text("end_level_title"));
+		Assert.Equal(1, Play.Saved.reachedLevel);
+		play.Do("tap horoscope_menu_parent/continue_button", "frames 60");
+		Assert.Equal("generative", Play.Scene);
 		Assert.NotEqual(layout, Layout());
 		Play.Clean();
 	}
@@ -133,17 +137,20 @@ public class JobTests
 	[Fact]
 	public void LevelSelect()
 	{
-		var play = new Play(reachedLevel: 2);
-		Assert.True(Play.Find("Canvas/level_buttons/level_button_02").GetComponent<Button>().interactable);
-		Button locked = Play.Find("Canvas/level_buttons/level_button_03").GetComponent<Button>();
+		var play = new Play(Levels(24), reachedLevel: 12);
+		Assert.True(Play.Find("Canvas/level_buttons/level_button_12").GetComponent<Button>().interactable);
+		Button locked = Play.Find("Canvas/level_buttons/level_button_13").GetComponent<Button>();
 		Assert.False(locked.interactable);
 		Assert.False(locked.transform.Find("button_bg").GetComponent<Image>().enabled);
-		Assert.True(Play.Param("Canvas/level_buttons/level_button_03/zero_reached", "isStatusIrrelevantTri"));
+		Assert.True(Play.Param("Canvas/level_buttons/level_button_13/zero_reached", "isStatusIrrelevantTri"));
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_01/zero_reached", "isStatusActive 0"));
 
-		play.Do("tap start_game_button", "frames 60", "touch 0 0", "touch 0 -1", "touch 0 -2");
+		// The map opens at the reached level, 3 x 11 up, and a drag still scrolls it.
+		play.Do("tap start_game_button", "frames 90");
 		Transform cam = Camera.main.transform;
-		Assert.True(cam.position.y > 0.5f);
+		Assert.InRange(cam.position.y, 32.9f, 33f);
+		play.Do("touch 0 0", "touch 0 -1", "touch 0 -2");
+		Assert.True(cam.position.y > 33.5f);
 		float dragged = cam.position.y;
 		play.Do("lift", "frames 30");
 		Assert.True(cam.position.y > dragged, "the map glides on after the drag");
@@ -160,7 +167,8 @@ public class JobTests
 		play.Do("tap Canvas/level_buttons/level_button_02", "lift", "frames 30");
 		Assert.Equal("level_select", Play.Scene);
 
-		play.Do("tap Canvas/level_buttons/level_button_02", "frames 3");
+		// A resting finger is no drag.
+		play.Do("touch 0 0", "touch 0 0", "tap Canvas/level_buttons/level_button_02", "lift", "frames 1");
 		Assert.True(Play.Param("LevelTransitioner/lvl_transition", "showMenu"));
 		Assert.Equal(Play.Find("Canvas/level_buttons/level_button_02").transform.position.y, Play.Find("LevelTransitioner/lvl_transition").transform.position.y);
 		Assert.Contains(Play.Text("LevelTransitioner/loading_stuff/loading_text"), new[] { "ALIGNING THE PLANETS", "COUNTING DOWN TO ZERO", "CHARTING THE STARS" });
@@ -379,6 +387,7 @@ public class JobTests
 		Assert.Equal("music_transition", music.clip.name);
 		play.Do("frames 120");
 		Assert.Equal("level_music", music.clip.name);
+		Assert.True(MusicPlayer.music.celebration.isPlaying);
 		play.Do("tap pausemenu/pause_button");
 		Assert.Equal("UIclick", UIsounds.uiSoundsScript.audioSource.clip.name);
 		play.Do("tap pause_menu_panel/level_select_button", "frames 200");

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
@@ -58,6 +60,37 @@ level 7 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0
 		for (int i = 0; i < xy.Length; i += 2)
 			Do(FormattableString.Invariant($"touch {xy[i]} {xy[i + 1]}"), FormattableString.Invariant($"touch {xy[i]} {xy[i + 1]}"));
 		return Do("lift");
+	}
+
+	/// <summary>
+	/// Finds an order of the laid-out planets that the level's calculator links to 0, and drags
+	/// it through each operator between.
+	/// </summary>
+	public Play LinkToZero()
+	{
+		Calculator calc = Calc;
+		foreach (GameObject[] order in Orders(GameObject.FindGameObjectsWithTag("Integer")))
+		{
+			var points = new List<float> { order[0].transform.position.x, order[0].transform.position.y };
+			float result = 0;
+			for (int i = 1; i < order.Length; i++)
+			{
+				Vector3 a = order[i - 1].transform.position, b = order[i].transform.position;
+				if (!calc.CheckForInBetweenOperator(a, b) || calc.CheckForInBetweenInteger(order[i - 1], order[i])) break;
+				Collider2D op = Physics2D.Raycast(a, b - a, (b - a).magnitude, calc.operatorLayerMask).collider;
+				string sign = op.GetComponentInChildren<Text>().text;
+				result = i == 1 ? calc.PrepareCalculateResult(order[0], order[1], sign) : calc.PrepareCalculateResult(result, order[i], sign);
+				points.AddRange(new[] { op.transform.position.x, op.transform.position.y, b.x, b.y });
+			}
+			if (points.Count == 4 * order.Length - 2 && calc.isZeroReached(result)) return Drag(points.ToArray());
+		}
+		throw new Xunit.Sdk.XunitException("no order of the planets links to 0");
+	}
+
+	static IEnumerable<GameObject[]> Orders(GameObject[] items)
+	{
+		if (items.Length == 1) return new[] { items };
+		return items.SelectMany(first => Orders(items.Where(i => i != first).ToArray()).Select(rest => new[] { first }.Concat(rest).ToArray()));
 	}
 
 	public static GameObject Find(string path)

@@ -115,6 +115,20 @@ public class RuleTests
 		Play.Clean();
 	}
 
+	[Fact]
+	public void InfinityModeEnteredAgainIsPlayable()
+	{
+		var play = new Play().Do("tap Canvas/infinity_button", "frames 60", "tap generative_menu_parent/start_button",
+			"tap pause_menu_panel/level_select_button", "frames 40", "tap Canvas/infinity_button", "frames 60");
+		Assert.Equal("generative", Play.Scene);
+		Assert.InRange(GameObject.FindGameObjectsWithTag("Integer").Length, 3, 5);
+		Assert.False(Play.Param("end_menu_parent", "showMenu") || Play.Param("horoscope_menu_parent", "showMenu"));
+		Assert.DoesNotContain(Analytics.Events, e => e.Key == "Highest Score Reached");
+		play.LinkToZero().Do("frames 200");
+		Assert.Equal("ZERO REACHED!", Play.Text("end_level_title"));
+		Play.Clean();
+	}
+
 	static Play WithSaved(string json, string levels = Play.Levels)
 	{
 		string data = Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName());

@@ -73,7 +73,10 @@ public class GeneratorManager : MonoBehaviour
     public void LevelWasLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode sceneMode)
     {
         if (scene.name.Contains("generative"))
+        {
+            isGenerating = true;
             StartCoroutine(StartWaitingCoroutine());
+        }
         else
             isGenerating = false;
     }
