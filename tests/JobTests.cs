@@ -10,16 +10,6 @@ using Xunit;
 /// <summary>One short test a job of the game, played as a player would.</summary>
 public class JobTests
 {
-	// Level 5's square, linked A -> B -> C -> D: ((1 - 2) - 3) + 4 = 0.
-	static readonly float[] SquareToZero = { -1.5f, 1.5f, 0, 1.5f, 1.5f, 1.5f, 1.5f, 0, 1.5f, -1.5f, 0, -1.5f, -1.5f, -1.5f };
-
-	static string Levels(int count)
-	{
-		string levels = Play.Levels;
-		for (int i = 8; i <= count; i++) levels += "level " + i + " 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0\n";
-		return levels;
-	}
-
 	[Fact]
 	public void LinkPlanets()
 	{
@@ -36,7 +26,7 @@ public class JobTests
 	[Fact]
 	public void WinALevel()
 	{
-		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(SquareToZero).Do("frames 200");
+		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(Play.SquareToZero).Do("frames 200");
 		Assert.Equal("ZERO REACHED!", Play.Text("end_level_title"));
 		Assert.True(Play.Param("horoscope_menu_parent", "showMenu"));
 		Assert.True(Play.Param("pausemenu", "isMenuDisabled"));
@@ -137,7 +127,7 @@ public class JobTests
 	[Fact]
 	public void LevelSelect()
 	{
-		var play = new Play(Levels(24), reachedLevel: 12);
+		var play = new Play(Play.LevelsUpTo(24), reachedLevel: 12);
 		Assert.True(Play.Find("Canvas/level_buttons/level_button_12").GetComponent<Button>().interactable);
 		Button locked = Play.Find("Canvas/level_buttons/level_button_13").GetComponent<Button>();
 		Assert.False(locked.interactable);
@@ -283,14 +273,14 @@ public class JobTests
 	[Fact]
 	public void Horoscope()
 	{
-		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(SquareToZero).Do("frames 200");
+		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(Play.SquareToZero).Do("frames 200");
 		string[] sheet = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "emoji.txt"));
 		GameObject[] containers = GameObject.FindGameObjectsWithTag("EmojiContainer");
 		Assert.Equal(3, containers.Length);
 		foreach (GameObject c in containers)
 		{
 			Rect uv = c.GetComponent<RawImage>().uvRect;
-			Assert.Contains(sheet, line => line.Contains(FormattableString($" {uv.x:0.000} {uv.y:0.000} ")));
+			Assert.Contains(sheet, line => line.EndsWith(FormattableString($" {uv.x:0.000} {uv.y:0.000} {uv.width:0.000} {uv.height:0.000}")));
 		}
 		string share = Play.Find("horoscope_menu_parent/share_button").GetComponent<NativeShare>().ScreenshotText;
 		Assert.StartsWith("I balanced the planets, and they told me that my future was: ", share);
@@ -298,19 +288,10 @@ public class JobTests
 		Play.Clean();
 	}
 
-	static Play ComeBackFromLevel10(string data)
-	{
-		File.WriteAllText(Path.Combine(data, "playerData.dat"), "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":12}");
-		return new Play(Levels(10), data).Do("tap start_game_button", "frames 60", "tap Canvas/level_buttons/level_button_10", "frames 30",
-			"tap start_menu_parent/start_button", "tap pause_menu_panel/level_select_button", "frames 40");
-	}
-
 	[Fact]
 	public void Donate()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(data);
-		var play = ComeBackFromLevel10(data);
+		var play = Play.BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":12}");
 		Assert.Equal("WANNA DONATE?", Play.Text("smart_menu(Clone)/smart_menu_one_parent/smart_menu_one_title"));
 		Assert.Equal(0, Play.Saved.scenesSinceDonationRequest);
 		play.Do("tap smart_menu(Clone)/smart_menu_one_parent/button_two", "frames 150");
@@ -331,8 +312,13 @@ public class JobTests
 	[Fact]
 	public void RateUs()
 	{
-		var play = new Play(Levels(22), reachedLevel: 21).OpenLevel(21).Do("tap start_menu_parent/start_button")
-			.Drag(-2, 0, -1, 0, 0, 0, 1, 0, 2, 0).Do("frames 200", "tap horoscope_menu_parent/continue_button", "frames 40");
+		// Level 22 reached by a win: back on the map, the rate-us menu opens.
+		Play WinLevel21()
+		{
+			return new Play(Play.LevelsUpTo(22), reachedLevel: 21).OpenLevel(21).Do("tap start_menu_parent/start_button")
+				.Drag(-2, 0, -1, 0, 0, 0, 1, 0, 2, 0).Do("frames 200", "tap horoscope_menu_parent/continue_button", "frames 40");
+		}
+		var play = WinLevel21();
 		Assert.Equal("level_select", Play.Scene);
 		Assert.True(Play.Param("rateusmenu", "showMenu"));
 		Assert.True(Play.Param("rate_us_opaque_bg", "showBg"));
@@ -340,8 +326,7 @@ public class JobTests
 		Assert.StartsWith("Great!", Play.Text("rate_us_paragraph"));
 		play.Do("tap rateusmenu/yes_two");
 		Assert.Contains("market://details?id=", Host.OpenedUrls.Single());
-		MainGameControl.control.updateZeroReached = true;
-		play.Do("tap Canvas/level_buttons/level_button_21", "frames 30", "tap pause_menu_panel/level_select_button", "frames 40", "tap rateusmenu/no_one");
+		WinLevel21().Do("tap rateusmenu/no_one");
 		Assert.StartsWith("Aww", Play.Text("rate_us_paragraph"));
 		Assert.True(Play.Find("rateusmenu/yes_three").activeSelf);
 		Play.Clean();
@@ -416,13 +401,13 @@ public class JobTests
 	[Fact]
 	public void DebugTools()
 	{
-		var play = new Play(reachedLevel: 4).Do("tap Canvas/debug_tools/latest_level_button");
-		Assert.Equal(UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings, Play.Saved.reachedLevel);
-		play.Do("tap Canvas/debug_tools/clear_level_button");
+		var play = new Play(reachedLevel: 4).Do("tap Canvas/debug_tools/clear_level_button");
 		Assert.Equal(1, Play.Saved.reachedLevel);
-		Play.Saved.reachedLevel = 3;
+		int top = UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings;
+		play.Do("tap Canvas/debug_tools/latest_level_button");
+		Assert.Equal(top, Play.Saved.reachedLevel);
 		play.Do("tap Canvas/debug_tools/clear_everything_button", "frames 70", "tap Canvas/debug_tools/clear_everything_button");
-		Assert.Equal(3, Play.Saved.reachedLevel);
+		Assert.Equal(top, Play.Saved.reachedLevel);
 		Assert.False(Host.QuitRequested);
 		play.Do("tap Canvas/debug_tools/clear_everything_button", "frames 30", "tap Canvas/debug_tools/clear_everything_button");
 		Assert.Equal(1, Play.Saved.reachedLevel);

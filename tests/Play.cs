@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
+using UnityEngine.Audio;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -25,21 +26,41 @@ level 6 1@-1.5,1.5 +@0,1.5 2@1.5,1.5 -@1.5,0 3@1.5,-1.5 +@0,-1.5 -1@-1.5,-1.5 ×
 level 7 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0
 ";
 
+	// Level 5's square, linked A -> B -> C -> D: ((1 - 2) - 3) + 4 = 0.
+	public static readonly float[] SquareToZero = { -1.5f, 1.5f, 0, 1.5f, 1.5f, 1.5f, 1.5f, 0, 1.5f, -1.5f, 0, -1.5f, -1.5f, -1.5f };
+
 	public readonly string Data;
 	public Session Session;
 
-	public Play(string levels = Levels, string data = null, int reachedLevel = 0)
+	/// <summary>The player data file, when given, is the saved JSON, else one with the reached level.</summary>
+	public Play(string levels = Levels, string data = null, int reachedLevel = 0, string saved = null)
 	{
 		Data = data ?? Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName());
 		Directory.CreateDirectory(Data);
-		if (reachedLevel > 0)
-			File.WriteAllText(Path.Combine(Data, "playerData.dat"), "{\"reachedLevel\":" + reachedLevel + "}");
+		if (saved != null || reachedLevel > 0)
+			File.WriteAllText(Path.Combine(Data, "playerData.dat"), saved ?? "{\"reachedLevel\":" + reachedLevel + "}");
 		Host.Log = TextWriter.Null;
 		MainGameControl.cameFromLevel = 0;
 		UnityPurchasing.PaysForTests = false;
 		VibrationManager.Vibrations.Clear();
 		Analytics.Events.Clear();
+		AudioMixerSnapshot.Current = null;
 		Session = new Session(levels, Data);
+	}
+
+	/// <summary>The levels above, then copies of level 1 up to the count.</summary>
+	public static string LevelsUpTo(int count)
+	{
+		string levels = Levels;
+		for (int i = 8; i <= count; i++) levels += "level " + i + " 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0\n";
+		return levels;
+	}
+
+	/// <summary>With the saved player data, opens the level of ten, starts it and goes back to the map.</summary>
+	public static Play BackFromLevel(int level, string saved)
+	{
+		return new Play(LevelsUpTo(10), saved: saved).Do("tap start_game_button", "frames 60", "tap Canvas/level_buttons/level_button_" + level.ToString("00"), "frames 30",
+			"tap start_menu_parent/start_button", "tap pause_menu_panel/level_select_button", "frames 40");
 	}
 
 	public Play Do(params string[] commands)

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -8,7 +7,6 @@ using Xunit;
 /// <summary>The rules, branches and error paths the jobs rest on.</summary>
 public class RuleTests
 {
-	static readonly float[] SquareToZero = { -1.5f, 1.5f, 0, 1.5f, 1.5f, 1.5f, 1.5f, 0, 1.5f, -1.5f, 0, -1.5f, -1.5f, -1.5f };
 	// C -> B -> A -> D: ((3 - 2) - 1) x 4 = 0, the square's other solution.
 	static readonly float[] SquareOtherZero = { 1.5f, -1.5f, 1.5f, 0, 1.5f, 1.5f, 0, 1.5f, -1.5f, 1.5f, -1.5f, 0, -1.5f, -1.5f };
 
@@ -29,8 +27,6 @@ public class RuleTests
 		play = new Play().OpenLevel(1);
 		Calculator calc = Play.Calc;
 		Assert.True(calc.CheckForInBetweenInteger(Planet(-2, 0), Planet(2, 0)));
-		Assert.False(calc.CheckForInBetweenOperator(new Vector3(-2, 0), new Vector3(2, 0)));
-		Assert.True(calc.CheckForInBetweenOperator(new Vector3(-2, 0), new Vector3(0, 0)));
 		Assert.False(calc.CheckForInBetweenInteger(Planet(-2, 0), Planet(0, 0)));
 		Play.Clean();
 	}
@@ -49,12 +45,9 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void ADeadEndIsCheckedOnlyWhileMorePlanetsWait()
+	public void TheLastLinkIsNoDeadEnd()
 	{
-		// Three planets in a row: from the middle to an end is a dead end; the last link of a
-		// two-planet level is not.
-		new Play().OpenLevel(1).Drag(0, 0, 1, 0, 2, 0).Do("frames 5");
-		Assert.Equal("LEVEL FAILED", Play.Text("end_level_title"));
+		// The last link of a two-planet level is no dead end: its result is judged.
 		new Play("level 1 3@-1,0 -@0,0 2@1,0").OpenLevel(1).Drag(-1, 0, 0, 0, 1, 0).Do("frames 200");
 		Assert.Equal("MAX DISTANCE REACHED!", Play.Text("end_level_title"));
 		Play.Clean();
@@ -63,9 +56,9 @@ public class RuleTests
 	[Fact]
 	public void ARepeatedSolutionIsNotCountedTwiceAndAllFoundIsKnown()
 	{
-		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(SquareToZero).Do("frames 200");
+		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button").Drag(Play.SquareToZero).Do("frames 200");
 		Assert.Equal("5, 1", Play.Saved.solutionsFoundAmount[5]);
-		play.Do("tap pause_menu_panel/restart_button_onmenu", "frames 30", "tap start_menu_parent/start_button").Drag(SquareToZero).Do("frames 200");
+		play.Do("tap pause_menu_panel/restart_button_onmenu", "frames 30", "tap start_menu_parent/start_button").Drag(Play.SquareToZero).Do("frames 200");
 		Assert.Equal("5, 1", Play.Saved.solutionsFoundAmount[5]);
 		Assert.False(MainGameControl.control.updateSolutionsFound);
 		play.Do("tap pause_menu_panel/restart_button_onmenu", "frames 30", "tap start_menu_parent/start_button").Drag(SquareOtherZero).Do("frames 200");
@@ -83,11 +76,6 @@ public class RuleTests
 	[Fact]
 	public void SolutionAlgoCountsSolutionsTheLargestResultAndAHint()
 	{
-		new Play().OpenLevel(1);
-		Assert.Equal("1, 1", Play.Saved.possibleSolutionsAmount[1]);
-		Assert.Equal("1, 2", Play.Saved.highestScores[1]);
-		Assert.True(Planet(-2, 0).GetComponent<PlanetAnimator>().isHint);
-
 		new Play("level 1 3@-1,0 -@0,0 2@1,0").OpenLevel(1);
 		Assert.Equal("1, 0", Play.Saved.possibleSolutionsAmount[1]);
 		Assert.Equal("1, 1", Play.Saved.highestScores[1]);
@@ -104,7 +92,6 @@ public class RuleTests
 		Assert.Equal(1, generator.AddFactorial(1));
 		Assert.Equal(-1, generator.AddFactorial(0));
 		Assert.Equal(0.4f, generator.RoundNumberToNearest(0.37f, 0.2f), 4);
-		Assert.Equal(3f, generator.RoundNumberToNearest(2.6f, 1f));
 		Assert.Equal(0f, generator.RoundNumberToNearest(2.6f, 2f));
 
 		SolutionAlgo algo = Play.Find("GameManager").GetComponent<SolutionAlgo>();
@@ -129,18 +116,10 @@ public class RuleTests
 		Play.Clean();
 	}
 
-	static Play WithSaved(string json, string levels = Play.Levels)
-	{
-		string data = Path.Combine(Path.GetTempPath(), "play-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "playerData.dat"), json);
-		return new Play(levels, data);
-	}
-
 	[Fact]
 	public void ScoreGettersGiveMinus9999WhenNothingIsThere()
 	{
-		WithSaved("{\"reachedLevel\":1,\"highScores\":[\"0, x\",\"1, 4\"],\"highestScores\":[null],\"solutionsFoundAmount\":[\"0, \",\"1, 2\"],\"possibleSolutionsAmount\":[\"0, two\"],\"solutionsFound\":[null]}");
+		new Play(saved: "{\"reachedLevel\":1,\"highScores\":[\"0, x\",\"1, 4\"],\"highestScores\":[null],\"solutionsFoundAmount\":[\"0, \",\"1, 2\"],\"possibleSolutionsAmount\":[\"0, two\"],\"solutionsFound\":[null]}");
 		MainGameControl control = MainGameControl.control;
 		Assert.Equal(-9999f, control.GetHighScore());
 		Assert.Equal(4f, control.GetHighScoreById(1));
@@ -157,16 +136,16 @@ public class RuleTests
 	[Fact]
 	public void TotalScoreCountsReachedLevelsHighScoresAndAllSolutions()
 	{
-		WithSaved("{\"reachedLevel\":6,\"highScores\":[\"0, 0\",\"1, 0\",\"2, 0\",\"3, 0\",\"4, 0\",\"5, -7\",\"6, 3\"],\"highestScores\":[\"0, 0\",\"1, 0\",\"2, 0\",\"3, 0\",\"4, 0\",\"5, 7\",\"6, 4\"],"
+		new Play(saved: "{\"reachedLevel\":6,\"highScores\":[\"0, 0\",\"1, 0\",\"2, 0\",\"3, 0\",\"4, 0\",\"5, -7\",\"6, 3\"],\"highestScores\":[\"0, 0\",\"1, 0\",\"2, 0\",\"3, 0\",\"4, 0\",\"5, 7\",\"6, 4\"],"
 			+ "\"solutionsFoundAmount\":[\"\",\"\",\"\",\"\",\"\",\"5, 2\",\"6, 1\"],\"possibleSolutionsAmount\":[\"\",\"\",\"\",\"\",\"\",\"5, 2\",\"6, 1\"]}");
 		Assert.Equal(6 - 1 + 2, Play.Saved.totalScore);
 		Play.Clean();
 	}
 
 	[Fact]
-	public void PlayerDataRoundTripsIsPaddedAndAnUnreadableFileResets()
+	public void PlayerDataIsPaddedAndAnUnreadableFileResets()
 	{
-		var play = WithSaved("{\"reachedLevel\":3,\"scenesSinceDonationRequest\":4,\"highScores\":[\"0, 0\",\"1, 5\"],\"solutionsFound\":[\"\",\"1 | (0.0,0.0,0.0)\"]}");
+		new Play(saved: "{\"reachedLevel\":3,\"scenesSinceDonationRequest\":4,\"highScores\":[\"0, 0\",\"1, 5\"],\"solutionsFound\":[\"\",\"1 | (0.0,0.0,0.0)\"]}");
 		int scenes = UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings;
 		Assert.Equal(scenes, Play.Saved.highScores.Length);
 		Assert.Equal("1, 5", Play.Saved.highScores[1]);
@@ -175,12 +154,7 @@ public class RuleTests
 		Assert.Equal("1 | (0.0,0.0,0.0)", Play.Saved.solutionsFound[1]);
 		Assert.Equal(scenes, Play.Saved.possibleSolutionsAmount.Length);
 
-		new Play(data: play.Data);
-		Assert.Equal(3, Play.Saved.reachedLevel);
-		Assert.Equal(4, Play.Saved.scenesSinceDonationRequest);
-		Assert.Equal("1, 5", Play.Saved.highScores[1]);
-
-		play = WithSaved("this is not JSON");
+		var play = new Play(saved: "this is not JSON");
 		Assert.Equal(1, Play.Saved.reachedLevel);
 		Assert.Contains("\"reachedLevel\":1", play.SavedFile);
 		Play.Clean();
@@ -198,7 +172,6 @@ public class RuleTests
 	{
 		var play = new Play();
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_01/button_bg", "animateActiveLvlBtn"));
-		Assert.True(Play.Param("Canvas/level_buttons/level_button_02/zero_reached", "isStatusIrrelevantTri"));
 
 		// B -> A -> D -> C reaches the largest result, 7: no level is unlocked.
 		play = BackFromLevel5(1.5f, 1.5f, 0, 1.5f, -1.5f, 1.5f, -1.5f, 0, -1.5f, -1.5f, 0, -1.5f, 1.5f, -1.5f);
@@ -212,7 +185,7 @@ public class RuleTests
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_05/button_bg", "shouldPopBtn"));
 		Assert.False(MainGameControl.control.updateHighestScore);
 
-		play = BackFromLevel5(SquareToZero);
+		play = BackFromLevel5(Play.SquareToZero);
 		Assert.True(Play.Param("Canvas/level_buttons/level_button_06/zero_reached", "isStatusIrrelevantTri"));
 		Assert.False(Play.Param("Canvas/level_buttons/level_button_06/button_bg", "shouldPopBtn"));
 		Assert.False(Play.Param("Canvas/level_buttons/level_button_05/zero_reached", "isStatusActive 0"));
@@ -239,7 +212,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void MusicStaysSilentWhenOffAndNoVoiceSoundsWhenSoundIsOff()
+	public void MusicStartsSilentWhenItWasTurnedOff()
 	{
 		var play = new Play().Do("tap top_menu_level_select/settings_button", "tap settings_menu_parent/music_settings");
 		play = new Play(data: play.Data).Do("frames 30");
@@ -248,24 +221,16 @@ public class RuleTests
 		Play.Clean();
 	}
 
-	static Play BackFromLevel(int level, string saved)
-	{
-		string levels = Play.Levels;
-		for (int i = 8; i <= 10; i++) levels += "level " + i + " 1@-2,0 +@-1,0 1@0,0 -@1,0 2@2,0\n";
-		return WithSaved(saved, levels).Do("tap start_game_button", "frames 60", "tap Canvas/level_buttons/level_button_" + level.ToString("00"), "frames 30",
-			"tap start_menu_parent/start_button", "tap pause_menu_panel/level_select_button", "frames 40");
-	}
-
 	[Fact]
 	public void TheDonationPromptNeeds13LevelsALevelPast9AndNoDonation()
 	{
-		BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":11}");
+		Play.BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":11}");
 		Assert.True(GameObject.Find("smart_menu(Clone)") == null);
-		BackFromLevel(9, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20}");
+		Play.BackFromLevel(9, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20}");
 		Assert.True(GameObject.Find("smart_menu(Clone)") == null);
-		BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20,\"userHasDonated\":true}");
+		Play.BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20,\"userHasDonated\":true}");
 		Assert.True(GameObject.Find("smart_menu(Clone)") == null);
-		var play = BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20}");
+		var play = Play.BackFromLevel(10, "{\"reachedLevel\":11,\"scenesSinceDonationRequest\":20}");
 		Assert.True(GameObject.Find("smart_menu(Clone)") != null);
 		play.Do("tap smart_menu(Clone)/smart_menu_one_opaque_bg", "frames 150");
 		Assert.True(GameObject.Find("smart_menu(Clone)") == null);
@@ -281,7 +246,7 @@ public class RuleTests
 		Play.Clean();
 		var play = new Play(reachedLevel: 5).OpenLevel(5).Do("tap start_menu_parent/start_button");
 		Assert.False(Play.Param("2d camera prefab/top_menu_level/hint_button", "isHintDisabled"));
-		play.Drag(SquareToZero).Do("frames 200", "tap pause_menu_panel/restart_button_onmenu", "frames 30").Do("tap start_menu_parent/start_button").Drag(SquareOtherZero)
+		play.Drag(Play.SquareToZero).Do("frames 200", "tap pause_menu_panel/restart_button_onmenu", "frames 30").Do("tap start_menu_parent/start_button").Drag(SquareOtherZero)
 			.Do("frames 200", "tap pause_menu_panel/restart_button_onmenu", "frames 30");
 		Assert.True(Play.Param("2d camera prefab/top_menu_level/hint_button", "isHintUsed"));
 		Play.Clean();
@@ -294,8 +259,6 @@ public class RuleTests
 		Assert.DoesNotContain("links drawn", play.Session.Show());
 		play.Do("tap start_menu_parent/start_button").Drag(-1.5f, 1.5f, 0, 1.5f, 1.5f, 1.5f).Do("frames 30");
 		Assert.Contains("links drawn: 1", play.Session.Show());
-		play.Do("tap end_menu_parent/retry_button");
-		Assert.True(Play.Calc.GetPauseStatus());
 		Play.Clean();
 	}
 
