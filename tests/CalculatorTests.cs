@@ -54,5 +54,6 @@ public class CalculatorTests
 		Assert.True(calc.isZeroReached(1e-7f));
 		Assert.True(calc.isZeroReached(-0.000009f));
 		Assert.False(calc.isZeroReached(0.0001f));
+		Assert.False(calc.isZeroReached(float.NaN));
 	}
 }

@@ -57,6 +57,14 @@ public class JobTests
 		new Play().OpenLevel(1).Drag(2, 0, 1, 0, 0, 0, -1, 0, -2, 0).Do("frames 200");
 		Assert.Equal("MAX DISTANCE REACHED!", Play.Text("end_level_title"));
 		Assert.Equal("1, 2", Play.Saved.highScores[1]);
+
+		// 5 % 0 is NaN: no zero, and no high score to keep, played twice.
+		var nan = new Play("level 1 5@-1,0 %@0,0 0@1,0").OpenLevel(1).Drag(-1, 0, 0, 0, 1, 0).Do("frames 200");
+		Assert.Equal("LEVEL FAILED", Play.Text("end_level_title"));
+		Assert.Equal("NaN", Play.Text("score_text"));
+		nan.Do("tap pause_menu_panel/restart_button_onmenu", "frames 30").Drag(-1, 0, 0, 0, 1, 0).Do("frames 200");
+		Assert.Equal(1, Play.Saved.reachedLevel);
+		Assert.DoesNotContain("NaN", nan.SavedFile);
 		Play.Clean();
 	}
 
@@ -420,7 +428,7 @@ public class JobTests
 	{
 		var play = new Play();
 		GameObject[] stars = Host.Objects.Where(o => o.GetComponent<SetRandomStar>() != null).ToArray();
-		Assert.Equal(2 * 119, stars.Length);
+		Assert.Equal(120, stars.Length);
 		Assert.All(stars, s => Assert.InRange(s.transform.position.y, 0f, 77f));
 		Assert.Equal(Camera.main.orthographicSize * 2 * Camera.main.aspect * 100, Play.Find("top_menu_level_select").GetComponent<RectTransform>().sizeDelta.x, 2);
 		Transform bgPlanet = Play.Find("bg_planet").transform;
@@ -433,6 +441,7 @@ public class JobTests
 		Assert.True(bgPlanet.position.y > before);
 
 		play.Do("tap Canvas/level_buttons/level_button_01", "frames 30", "tilt 0.5 -0.5", "frames 60");
+		Assert.Equal(60, Host.Objects.Count(o => o.GetComponent<SetRandomStar>() != null));
 		Assert.Equal(new Vector3(0.5f, -0.5f, 20), Play.Find("backdrop").transform.position);
 		play.Do("touch 0 -3", "touch 0 -3.2", "touch 0 -3.4");
 		Assert.True(Camera.main.transform.position.y > 0.5f);

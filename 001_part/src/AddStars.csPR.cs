@@ -11,7 +11,7 @@ public class AddStars : MonoBehaviour {
 
   public GameObject starPrefab;
   private GameObject thisStar;
-  private GameObject[] theseStars;
+  private static GameObject[] theseStars;
 
   /// <summary>
   /// The default field spans 6 by 10 world units, split into 2 by 4 cells. With 120 stars that is
@@ -108,9 +108,11 @@ public class AddStars : MonoBehaviour {
       SetStarAmount(60);
     }
 
-    // A new array is created on every call, so the null check in the loop is always true and new
-    // stars are created each time. Earlier stars persist through DontDestroyOnLoad.
-    theseStars = new GameObject[starAmount];
+    // The stars of the last call persist through DontDestroyOnLoad and are moved again; a smaller
+    // star amount destroys those past its end, and a larger one adds new stars.
+    for(int k = starAmount; theseStars != null && k < theseStars.Length; k++)
+      Destroy(theseStars[k]);
+    Array.Resize(ref theseStars, starAmount);
 
     activeColumn = 1;
     activeRow = 1;
@@ -120,7 +122,7 @@ public class AddStars : MonoBehaviour {
     botY = maxY - (activeRow * rowHeight);
 
     // Create stars
-    for(int j = 1; j < starAmount; j++) {
+    for(int j = 1; j <= starAmount; j++) {
       if(theseStars[j - 1] == null) {
         theseStars[j - 1] = Instantiate(starPrefab);
         DontDestroyOnLoad(theseStars[j - 1]);

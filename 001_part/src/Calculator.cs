@@ -210,8 +210,8 @@ public class Calculator : MonoBehaviour
 				
 				// A stored high score of -9999 means none exists; otherwise the result is saved
 				// only when its magnitude is larger. With highScore -3 and calcResult 5 it is
-				// saved, since 3 < 5.
-				if ((Mathf.Approximately(highScore, -9999f) || !(Math.Abs(highScore) >= Math.Abs(calcResult))))
+				// saved, since 3 < 5. A NaN result, such as a remainder by zero, is never saved.
+				if (!float.IsNaN(calcResult) && (Mathf.Approximately(highScore, -9999f) || !(Math.Abs(highScore) >= Math.Abs(calcResult))))
 				{
 					highScore = MainGameControl.control.SaveHighScore(calcResult);
 					MainGameControl.control.UpdateTotalScore();
@@ -327,7 +327,7 @@ public class Calculator : MonoBehaviour
 							{
 								// "#.00" drops the leading zero, so 0.75 becomes ".75" and gets a
 								// "0" prefixed, giving "0.75".
-								if ((!(calculatingInt >= 1) && !(calculatingInt <= 0)))
+								if (((calculatingInt < 1) && (calculatingInt > 0)))
 								{
 									calculatingString = ("0" + calculatingInt.ToString("#.00"));
 								}
@@ -335,7 +335,7 @@ public class Calculator : MonoBehaviour
 								{
 									// For -0.5, "#.00" gives "-.50"; the minus is cut off and "-0"
 									// put back, giving "-0.50".
-									if ((!(calculatingInt <= -1) && !(calculatingInt >= 0)))
+									if (((calculatingInt > -1) && (calculatingInt < 0)))
 									{
 										calculatingString = calculatingInt.ToString("#.00");
 										calculatingString = ("-0" + calculatingString.Substring(1, (calculatingString.Length - 1)));
@@ -1053,12 +1053,12 @@ public class Calculator : MonoBehaviour
 	{
 		// Anything with magnitude below 0.00001 counts as zero, so float rounding such as 1e-7
 		// still wins.
-		return (Mathf.Approximately(calcResult, 0) || !(Mathf.Abs(calcResult) >= 0.00001f));
+		return (Mathf.Approximately(calcResult, 0) || (Mathf.Abs(calcResult) < 0.00001f));
 	}
 	
 	public virtual bool isZeroReached(float thisNum)
 	{
-		return (Mathf.Approximately(thisNum, 0) || !(Mathf.Abs(thisNum) >= 0.00001f));
+		return (Mathf.Approximately(thisNum, 0) || (Mathf.Abs(thisNum) < 0.00001f));
 	}
 	
 	public virtual bool isHighScoreReached()

@@ -56,8 +56,8 @@ public class CombinationsTextUpdate : MonoBehaviour
 	public void Update()
 	{
 		// The first frame always fills the label; after that it refreshes only while the
-		// calculator reports all integers active.
-		if (i == 0 || calc.AreAllIntegersActive())
+		// calculator reports all integers active, and never in a scene without one.
+		if (i == 0 || (calc != null && calc.AreAllIntegersActive()))
 		{
 			uiString = string.Empty;
 			

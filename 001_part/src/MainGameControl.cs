@@ -294,7 +294,7 @@ public class MainGameControl : MonoBehaviour
 			}
 			else
 			{
-				array[i] = i.ToString() + ", -9999.0";
+				array[i] = i.ToString() + ", -9999";
 			}
 		}
 		thisPlayerData.highestScores = array;
@@ -373,7 +373,7 @@ public class MainGameControl : MonoBehaviour
 		for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
 		{
 			// The sentinel is joined with the float's current-culture string, while
-			// UpdateHighestScores writes "-9999.0"; both parse back to -9999.
+			// UpdateHighestScores writes "-9999"; both parse back to -9999.
 			thisPlayerData.highestScores[i] = i.ToString() + ", " + -9999f;
 		}
 		SavePlayerData();

@@ -143,10 +143,12 @@ public class SolutionAlgo : MonoBehaviour {
           if(hits.Length > 0) {
             for(int m = 0; m < hits.Length; m++) {
               var hit = hits[m];
-              // hit1 is added once for every collider hit other than hit0, so the same neighbour
-              // can appear several times in tempList.
-              if((hit.collider != null) && (hit.collider.gameObject != hit0))
+              // hit1 is added once, however many colliders other than hit0 the ray meets, so
+              // tempList keeps one entry per linked pair.
+              if((hit.collider != null) && (hit.collider.gameObject != hit0)) {
                 tempList.Add(hit1);
+                break;
+              }
             }
           }
 
@@ -208,13 +210,10 @@ public class SolutionAlgo : MonoBehaviour {
       // Also deep DFS
       for(int i = 0; i < PathNodes[AllInts.IndexOf(integer)].Count; i++) {
         FindAllSequences(PathNodes[AllInts.IndexOf(integer)][i], PathNodesOperators[AllInts.IndexOf(integer)][i]);
-        // The step is undone only after the last neighbour has been tried. A node with no
-        // neighbours is therefore never removed here.
-        if(i == PathNodes[AllInts.IndexOf(integer)].Count - 1) {
-          TempSequence.RemoveAt(TempSequence.Count - 1);
-          TempSequenceOperators.RemoveAt(TempSequenceOperators.Count - 1);
-        }
       }
+      // The step is undone once every neighbour has been tried, also for a node with none.
+      TempSequence.RemoveAt(TempSequence.Count - 1);
+      TempSequenceOperators.RemoveAt(TempSequenceOperators.Count - 1);
     }
   }
 

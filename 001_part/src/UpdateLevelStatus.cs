@@ -69,7 +69,7 @@ public class UpdateLevelStatus : MonoBehaviour
 			}
 			else if (thisLevel == MainGameControl.control.thisPlayerData.reachedLevel)
 			{
-				if (!Mathf.Approximately(highestScore, 0) || !Mathf.Approximately(highestScore, -9999))
+				if (!Mathf.Approximately(highestScore, 0) && !Mathf.Approximately(highestScore, -9999))
 				{
 					if (highestScore != thisScore)
 					{

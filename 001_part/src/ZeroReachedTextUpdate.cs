@@ -44,8 +44,8 @@ public class ZeroReachedTextUpdate : MonoBehaviour
 	{
 		UnityEngine.Debug.Log(MainGameControl.control.thisPlayerData.reachedLevel);
 		// Runs on the first frame, and again on every frame in which calc reports all integers
-		// active.
-		if (i == 0 || calc.AreAllIntegersActive())
+		// active; a scene without a GameManager has no calc and runs it once.
+		if (i == 0 || (calc != null && calc.AreAllIntegersActive()))
 		{
 			// For example, build index 5 with reachedLevel 6 counts as reached.
 			if (SceneManager.GetActiveScene().buildIndex < MainGameControl.control.thisPlayerData.reachedLevel)
