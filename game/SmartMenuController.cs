@@ -32,14 +32,14 @@ using UnityEngine.UI;
 	}
 
     /// <summary>
-    /// Arguments that are not already ICallable are coerced by the Boo runtime. The listeners read
-    /// func1, func2 and bgFunc when clicked, so this must run before any click.
+    /// Each argument must be an ICallable. The listeners read func1, func2 and bgFunc when clicked,
+    /// so this must run before any click.
     /// </summary>
     public virtual void SetFunctions(object but1Function, object but2Function, object opaqueBgFunction)
 	{
-		object callable1 = but1Function; if (!(but1Function is Boo.Lang.ICallable)) callable1 = Boo.Lang.Runtime.RuntimeServices.Coerce(callable1, typeof(Boo.Lang.ICallable)); func1 = (Boo.Lang.ICallable)callable1;
-		object callable2 = but2Function; if (!(but2Function is Boo.Lang.ICallable)) callable2 = Boo.Lang.Runtime.RuntimeServices.Coerce(callable2, typeof(Boo.Lang.ICallable)); func2 = (Boo.Lang.ICallable)callable2;
-		object bgCallable = opaqueBgFunction; if (!(opaqueBgFunction is Boo.Lang.ICallable)) bgCallable = Boo.Lang.Runtime.RuntimeServices.Coerce(bgCallable, typeof(Boo.Lang.ICallable)); bgFunc = (Boo.Lang.ICallable)bgCallable;
+		func1 = (Boo.Lang.ICallable)but1Function;
+		func2 = (Boo.Lang.ICallable)but2Function;
+		bgFunc = (Boo.Lang.ICallable)opaqueBgFunction;
 	}
 
 	public virtual void UpdateUI()
@@ -52,15 +52,15 @@ using UnityEngine.UI;
 
 		// Children are looked up by hierarchy path starting at the instance name, so the instance
 		// name must stay unique in the scene.
-		GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "smart_menu_one_title")).GetComponent<Text>().text = thisTitle;
+		GameObject.Find(me.name + "/smart_menu_one_parent/" + "smart_menu_one_title").GetComponent<Text>().text = thisTitle;
 
-		GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "smart_menu_one_paragraph")).GetComponent<Text>().text = thisParagraph;
-		GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "button_one/button_one_icon/icon")).GetComponent<Image>().sprite = thisBut1Icon;
-		GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "button_two/button_two_text")).GetComponent<Text>().text = thisBut2Text;
+		GameObject.Find(me.name + "/smart_menu_one_parent/" + "smart_menu_one_paragraph").GetComponent<Text>().text = thisParagraph;
+		GameObject.Find(me.name + "/smart_menu_one_parent/" + "button_one/button_one_icon/icon").GetComponent<Image>().sprite = thisBut1Icon;
+		GameObject.Find(me.name + "/smart_menu_one_parent/" + "button_two/button_two_text").GetComponent<Text>().text = thisBut2Text;
 		
-		Button buttonOne = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "button_one")).GetComponent<Button>();
-		Button buttonTwo = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_parent/"), "button_two")).GetComponent<Button>();
-		Button opaqueBgButton = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(me.name, "/smart_menu_one_opaque_bg/")).GetComponent<Button>();
+		Button buttonOne = GameObject.Find(me.name + "/smart_menu_one_parent/" + "button_one").GetComponent<Button>();
+		Button buttonTwo = GameObject.Find(me.name + "/smart_menu_one_parent/" + "button_two").GetComponent<Button>();
+		Button opaqueBgButton = GameObject.Find(me.name + "/smart_menu_one_opaque_bg/").GetComponent<Button>();
 		// Listeners are added on every call, so calling UpdateUI twice makes one click run each
 		// callback twice. Button one and the background pass the menu object; button two passes
 		// nothing.

@@ -29,11 +29,11 @@ public class UpdateLevelStatus : MonoBehaviour
 	{
 		// Any child not found leaves its field null, and the triggers in Update then have no
 		// animator to act on.
-		if (GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/zero_reached")) != null) zeroReachedAnim = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/zero_reached")).GetComponent<Animator>();
-		if (GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/biggest_difference")) != null) biggestDiffAnim = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/biggest_difference")).GetComponent<Animator>();
-		if (GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/multiple_solutions")) != null) multipleSolutionsAnim = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/multiple_solutions")).GetComponent<Animator>();
-		if (GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/button_bg")) != null) buttonBgAnim = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/button_bg")).GetComponent<Animator>();
-		if (GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/level_id_text/level_id")) != null) levelIdTxt = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Canvas/level_buttons/", (gameObject.name)), "/level_id_text/level_id")).GetComponent<Text>();
+		if (GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/zero_reached") != null) zeroReachedAnim = GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/zero_reached").GetComponent<Animator>();
+		if (GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/biggest_difference") != null) biggestDiffAnim = GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/biggest_difference").GetComponent<Animator>();
+		if (GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/multiple_solutions") != null) multipleSolutionsAnim = GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/multiple_solutions").GetComponent<Animator>();
+		if (GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/button_bg") != null) buttonBgAnim = GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/button_bg").GetComponent<Animator>();
+		if (GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/level_id_text/level_id") != null) levelIdTxt = GameObject.Find("Canvas/level_buttons/" + gameObject.name + "/level_id_text/level_id").GetComponent<Text>();
 	}
 
 	public virtual void Update()
