@@ -28,7 +28,7 @@ public class BGItemController : MonoBehaviour {
   // Update is called once per frame
   public virtual void Update() {
     // Set the object's position
-    Vector3 newPos = Vector3.Lerp(startPos, targetPos, ((Camera) Camera.main).transform.position.y / halfwayCamPos);
+    Vector3 newPos = Vector3.Lerp(startPos, targetPos, Camera.main.transform.position.y / halfwayCamPos);
     transform.position = newPos;
   }
 

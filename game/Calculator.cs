@@ -79,8 +79,8 @@ public class Calculator : MonoBehaviour
 	public virtual void Start()
 	{
 		GameManager = GameObject.Find("GameManager");
-		LineMoverScript = ((LineMover)GetComponent(typeof(LineMover)));
-		celebration = ((Celebration)GetComponent(typeof(Celebration)));
+		LineMoverScript = GetComponent<LineMover>();
+		celebration = GetComponent<Celebration>();
 		consoleText = GameObject.Find("score_text").GetComponent<Text>();
 		if ((GameObject.Find("top_menu_level/hint_button") != null))
 		{
@@ -299,13 +299,13 @@ public class Calculator : MonoBehaviour
 			
 			if (!Mathf.Approximately(calculatingInt, calcResultNull))
 			{
-				if (float.IsPositiveInfinity(((float)calcResult)))
+				if (float.IsPositiveInfinity(calcResult))
 				{
 					calculatingString = "∞";
 				}
 				else
 				{
-					if (float.IsNegativeInfinity(((float)calcResult)))
+					if (float.IsNegativeInfinity(calcResult))
 					{
 						calculatingString = "-∞";
 					}
@@ -377,8 +377,8 @@ public class Calculator : MonoBehaviour
 			{
 				if ((activeObjects[i].tag == TagLibrary.integer))
 				{
-					((ColorDecider)activeObjects[i].GetComponent(typeof(ColorDecider))).SetFailVoice();
-					((ColorDecider)activeObjects[i].GetComponent(typeof(ColorDecider))).shouldPlayFailVoice = true;
+					activeObjects[i].GetComponent<ColorDecider>().SetFailVoice();
+					activeObjects[i].GetComponent<ColorDecider>().shouldPlayFailVoice = true;
 					voiceIndex = (voiceIndex + 1);
 				}
 			}
@@ -493,18 +493,18 @@ public class Calculator : MonoBehaviour
 		string hitText = null;
 		// Fraction tiles hold numerator, separator and denominator as separate Text children, so
 		// their texts are joined in child order.
-		if (((Component)hitObject.transform.parent).name.Contains("fraction_number"))
+		if (hitObject.transform.parent.name.Contains("fraction_number"))
 		{
 			int i = 0;
-			Component[] components = ((Component)hitObject.transform).GetComponentsInChildren(typeof(Text));
+			Text[] components = hitObject.transform.GetComponentsInChildren<Text>();
 			for (int n = components.Length; i < n ; i++)
 			{
-				hitText = (hitText + ((Text)components[i]).text);
+				hitText = (hitText + components[i].text);
 			}
 		}
 		else
 		{
-			hitText = ((Text)((Component)hitObject.transform).GetComponentInChildren(typeof(Text))).text;
+			hitText = hitObject.transform.GetComponentInChildren<Text>().text;
 		}
 		
 		if (((hitObject.tag == TagLibrary.integer) && !isGamePaused) && (hitObject.GetInstanceID() != lastHitObject.GetInstanceID()))
@@ -519,7 +519,7 @@ public class Calculator : MonoBehaviour
 					{
 						firstIntObj = hitObject;
 						voiceIndex = 1;
-						((ColorDecider)hitObject.GetComponent(typeof(ColorDecider))).shouldPlayVoice = true;
+						hitObject.GetComponent<ColorDecider>().shouldPlayVoice = true;
 						firstIntStr = hitText;
 					}
 					else
@@ -569,9 +569,9 @@ public class Calculator : MonoBehaviour
 	{
 		secondIntObj = hitObj;
 		voiceIndex = (voiceIndex + 1);
-		((ColorDecider)hitObj.GetComponent(typeof(ColorDecider))).shouldPlayVoice = true;
+		hitObj.GetComponent<ColorDecider>().shouldPlayVoice = true;
 		secondIntStr = hitText;
-		((ColorDecider)secondIntObj.GetComponent(typeof(ColorDecider))).MakeNexus();
+		secondIntObj.GetComponent<ColorDecider>().MakeNexus();
 		SetInBetweenOperator();
 		AreThereNoMoreOptionsFromHere(firstIntObj, secondIntObj);
 		shouldCount = true;
@@ -581,18 +581,18 @@ public class Calculator : MonoBehaviour
 	{
 		if ((activeIntegers.length < 1))
 		{
-			activeIntegers.Push((object)givenInt);
+			activeIntegers.Push(givenInt);
 			MakeObjectActiveColor(givenInt);
-			activeObjects.Push((object)givenInt);
+			activeObjects.Push(givenInt);
 			celebration.UpdateCelebrationOrder(givenInt);
 		}
 		else
 		{
 			if (!CheckIfIntegerIsActive(givenInt))
 			{
-				activeIntegers.Push((object)givenInt);
+				activeIntegers.Push(givenInt);
 				MakeObjectActiveColor(givenInt);
-				activeObjects.Push((object)givenInt);
+				activeObjects.Push(givenInt);
 				celebration.UpdateCelebrationOrder(givenInt);
 			}
 		}
@@ -602,13 +602,13 @@ public class Calculator : MonoBehaviour
 	{
 		if ((activeObjects.length < 1))
 		{
-			activeObjects.Push((object)givenObject);
+			activeObjects.Push(givenObject);
 		}
 		else
 		{
 			if (!CheckIfObjectIsActive(givenObject))
 			{
-				activeObjects.Push((object)givenObject);
+				activeObjects.Push(givenObject);
 			}
 		}
 		
@@ -617,7 +617,7 @@ public class Calculator : MonoBehaviour
 	
 	public virtual void MakeObjectActiveColor(GameObject objectToColor)
 	{
-		ColorDecider getColorDecider = ((ColorDecider)objectToColor.GetComponent(typeof(ColorDecider)));
+		ColorDecider getColorDecider = objectToColor.GetComponent<ColorDecider>();
 		getColorDecider.MakeActive();
 	}
 	
@@ -684,7 +684,7 @@ public class Calculator : MonoBehaviour
 		Vector2 dir = (point1 - point2);
 		float distance = dir.magnitude;
 		Vector2 dirNorm = (dir / (distance * -1));
-		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, (int)operatorLayerMask);
+		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, operatorLayerMask);
 		bool inbetween = false;
 		// Exactly one operator must lie between the tiles; two or more operators on the line do
 		// not count as a link.
@@ -726,7 +726,7 @@ public class Calculator : MonoBehaviour
 		Vector2 dir = (point1 - point2);
 		float distance = dir.magnitude;
 		Vector2 dirNorm = (dir / (distance * -1));
-		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, (int)integerLayerMask);
+		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, integerLayerMask);
 		bool inbetween = false;
 		if ((hit.Length > 0))
 		{
@@ -770,11 +770,11 @@ public class Calculator : MonoBehaviour
 		Vector2 dir = (point1 - point2);
 		float distance = dir.magnitude;
 		Vector2 dirNorm = (dir / (distance * -1));
-		RaycastHit2D hit = Physics2D.Raycast(point1, dirNorm, distance, (int)operatorLayerMask);
+		RaycastHit2D hit = Physics2D.Raycast(point1, dirNorm, distance, operatorLayerMask);
 		if (((hit.collider != null) && (hit.collider.gameObject.tag == TagLibrary.@operator)))
 		{
 			operatorObj = hit.collider.gameObject;
-			@operator = ((Text)((Component)operatorObj.transform).GetComponentInChildren(typeof(Text))).text;
+			@operator = operatorObj.transform.GetComponentInChildren<Text>().text;
 			MakeObjectActiveColor(firstIntObj);
 			// The second tile is coloured here only when this link completes the chain, i.e. it is
 			// the last inactive tile.
@@ -817,18 +817,18 @@ public class Calculator : MonoBehaviour
 	public virtual string CreateFloatString(GameObject gmObj)
 	{
 		string returnString = string.Empty;
-		if (((gmObj.transform.parent != null) && ((Component)gmObj.transform.parent).name.Contains("fraction_number")))
+		if (((gmObj.transform.parent != null) && gmObj.transform.parent.name.Contains("fraction_number")))
 		{
 			int i = 0;
-			Component[] components = ((Component)gmObj.transform).GetComponentsInChildren(typeof(Text));
+			Text[] components = gmObj.transform.GetComponentsInChildren<Text>();
 			for (int n = components.Length; i < n ; i++)
 			{
-				returnString = (returnString + ((Text)components[i]).text);
+				returnString = (returnString + components[i].text);
 			}
 		}
 		else
 		{
-			returnString = ((Text)((Component)gmObj.transform).GetComponentInChildren(typeof(Text))).text;
+			returnString = gmObj.transform.GetComponentInChildren<Text>().text;
 		}
 		
 		return returnString;
@@ -888,7 +888,7 @@ public class Calculator : MonoBehaviour
 				if ((@operator == "×"))
 				{
 					// Infinity × 0 would give NaN; here it gives 0.
-					if ((float.IsPositiveInfinity(((float)firstNum)) || float.IsNegativeInfinity(((float)firstNum))))
+					if ((float.IsPositiveInfinity(firstNum) || float.IsNegativeInfinity(firstNum)))
 					{
 						if ((Mathf.Approximately(secondNum, 0)))
 						{
@@ -896,7 +896,7 @@ public class Calculator : MonoBehaviour
 						}
 					}
 					
-					if ((float.IsPositiveInfinity(((float)secondNum)) || float.IsNegativeInfinity(((float)secondNum))))
+					if ((float.IsPositiveInfinity(secondNum) || float.IsNegativeInfinity(secondNum)))
 					{
 						if ((Mathf.Approximately(firstNum, 0)))
 						{
@@ -946,13 +946,13 @@ public class Calculator : MonoBehaviour
 									{
 										// The second number is the root degree: 8 √ 3 = 8^(1/3) =
 										// 2.
-										return (Mathf.Pow(((float)firstNum), (1 / secondNum)));
+										return (Mathf.Pow(firstNum, (1 / secondNum)));
 									}
 									else
 									{
 										if ((@operator == "^"))
 										{
-											return (Mathf.Pow(((float)firstNum), ((float)secondNum)));
+											return (Mathf.Pow(firstNum, secondNum));
 										}
 										else
 										{
@@ -1100,7 +1100,7 @@ public class Calculator : MonoBehaviour
 		GameObject[] gmObjects = new GameObject[activeObjects.length];
 		for (int i = 0; i < activeObjects.length; i++)
 		{
-			gmObjects[i] = ((GameObject)activeObjects[i]);
+			gmObjects[i] = (GameObject)activeObjects[i];
 		}
 		
 		return gmObjects;

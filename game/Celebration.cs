@@ -39,20 +39,20 @@ public class Celebration : MonoBehaviour {
 	
 	// Use this for initialization
 	public void Start () {
-		calc = GetComponent(typeof(Calculator)) as Calculator;
-		audioSrc = GetComponent(typeof(AudioSource)) as AudioSource;
+		calc = GetComponent<Calculator>();
+		audioSrc = GetComponent<AudioSource>();
 		celebrationOrder = new Array();
 
 		if (GameObject.Find("pause_button") != null)
-			menuController = GameObject.Find("pause_button").GetComponent(typeof(MenuController)) as MenuController;
+			menuController = GameObject.Find("pause_button").GetComponent<MenuController>();
 		if (GameObject.Find("horoscope_menu_parent") != null) {
-			horoMenuAnimator = GameObject.Find("horoscope_menu_parent").GetComponent(typeof(Animator)) as Animator;
-			horoBgAnimator = GameObject.Find("opaque_horoscope_bg").GetComponent(typeof(Animator)) as Animator;
+			horoMenuAnimator = GameObject.Find("horoscope_menu_parent").GetComponent<Animator>();
+			horoBgAnimator = GameObject.Find("opaque_horoscope_bg").GetComponent<Animator>();
 			endLevelTitle = GameObject.Find("end_level_title").GetComponent<Text>();
 		}
 		if (GameObject.Find("end_menu_parent") != null) {
-			endMenuAnimator = GameObject.Find("end_menu_parent").GetComponent(typeof(Animator)) as Animator;
-			endBgAnimator = GameObject.Find("opaque_end_bg").GetComponent(typeof(Animator)) as Animator;
+			endMenuAnimator = GameObject.Find("end_menu_parent").GetComponent<Animator>();
+			endBgAnimator = GameObject.Find("opaque_end_bg").GetComponent<Animator>();
 			endLevelTitle = GameObject.Find("end_level_title").GetComponent<Text>();
 		}
 		if (GameObject.Find("horoscope_paragraph") != null) {
@@ -75,11 +75,11 @@ public class Celebration : MonoBehaviour {
 				// value. A plain == would compare references and never match.
 				if (object.Equals(activeObjs[i].GetInstanceID(), celebrationOrder[celebrateId])) {
 					if (activeObjs[i].tag == TagLibrary.integer) {
-			    		(activeObjs[i].GetComponent(typeof(ColorDecider)) as ColorDecider).FadeOutVoice();
-			    		(activeObjs[i].transform.parent.GetComponent(typeof(Animator)) as Animator).SetTrigger("shouldRotate");
+			    		activeObjs[i].GetComponent<ColorDecider>().FadeOutVoice();
+			    		activeObjs[i].transform.parent.GetComponent<Animator>().SetTrigger("shouldRotate");
 			    	}
 		    		else {
-			    		(activeObjs[i].GetComponent(typeof(Animator)) as Animator).SetTrigger("shouldRotate");
+			    		activeObjs[i].GetComponent<Animator>().SetTrigger("shouldRotate");
 
 
 			    	}
@@ -136,7 +136,7 @@ public class Celebration : MonoBehaviour {
 		var operators = GameObject.FindGameObjectsWithTag(TagLibrary.@operator);
     	foreach (var op in operators) {
     		if (!calc.CheckIfObjectIsActive(op))
-				(op.GetComponent(typeof(Animator)) as Animator).SetBool("shouldDisappear", true);
+				op.GetComponent<Animator>().SetBool("shouldDisappear", true);
    		}
 
    		// Passes the link order as text, so the horoscope depends on the order the planets were

@@ -14,7 +14,7 @@ public class CircleWaveMover : MonoBehaviour {
 
 	// Use this for initialization
 	public void Start () {
-		coll2d = GetComponent(typeof(Collider2D)) as Collider2D;
+		coll2d = GetComponent<Collider2D>();
 		circleWave = transform.Find("circle_wave").gameObject;
 	}
 	

@@ -44,7 +44,7 @@ public class ColorDecider : MonoBehaviour {
 		anim = GetComponent<Animator>();
 		animScript = GetComponent<PlanetAnimator>();
 
-		audioSrc = GetComponent(typeof(AudioSource)) as AudioSource;
+		audioSrc = GetComponent<AudioSource>();
 		// The volume set in the inspector becomes the level that the fade-in climbs back to.
 		standardVolume = audioSrc.volume;
 
@@ -64,7 +64,7 @@ public class ColorDecider : MonoBehaviour {
 		}
 
 
-		coll2d = GetComponent(typeof(Collider2D)) as Collider2D;
+		coll2d = GetComponent<Collider2D>();
 		
 		inactiveSprite = sprRenderer.sprite;
 

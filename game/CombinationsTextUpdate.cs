@@ -24,12 +24,12 @@ public class CombinationsTextUpdate : MonoBehaviour
 	
 	public void Start()
 	{
-		thisText = GetComponentInChildren(typeof(Text)) as Text;
+		thisText = GetComponentInChildren<Text>();
 		
 		activeColor = new Color32(255, 196, 0, 255);
 		inactiveColor = new Color32(96, 125, 139, 255);
 		
-		foreach (Image item in GetComponentsInChildren(typeof(Image)))
+		foreach (Image item in GetComponentsInChildren<Image>())
 		{
 			if (item.gameObject.name == "icon")
 			{
@@ -44,12 +44,12 @@ public class CombinationsTextUpdate : MonoBehaviour
 		
 		if (GameObject.Find("light_and_menu_controller") != null)
 		{
-			menuRef	= GameObject.Find("light_and_menu_controller").GetComponent(typeof(MenuRefController)) as MenuRefController;
+			menuRef	= GameObject.Find("light_and_menu_controller").GetComponent<MenuRefController>();
 		}
 		
 		if (GameObject.Find("GameManager") != null)
 		{
-			calc = GameObject.Find("GameManager").GetComponent(typeof(Calculator)) as Calculator;
+			calc = GameObject.Find("GameManager").GetComponent<Calculator>();
 		}
 	}
 	
@@ -68,13 +68,13 @@ public class CombinationsTextUpdate : MonoBehaviour
 			// and both menu entries are hidden.
 			if (solutionCount == 1 || solutionCount == -9999)
 			{
-				(GetComponent(typeof(Animator)) as Animator).SetBool("isStatusIrrelevant", true);
+				GetComponent<Animator>().SetBool("isStatusIrrelevant", true);
 				menuRef.endMenuAnimator.SetBool("hideCombinations", true);
 				menuRef.startMenuAnimator.SetBool("hideCombinations", true);
 			}
 			else if (combinationsFound == solutionCount && combinationsFound != 0 && combinationsFound != -9999)
 			{
-				(GetComponent(typeof(Animator)) as Animator).SetBool("isStatusActive", true);
+				GetComponent<Animator>().SetBool("isStatusActive", true);
 			}
 			
 			// -9999 is the "nothing recorded" marker, shown as 0 rather than printed.

@@ -8,10 +8,10 @@ public class FitToScreen : MonoBehaviour
 	{
 		// Twice the orthographic size times the aspect gives the visible world width, e.g. 5 * 2 *
 		// 1.6 = 16 units.
-		float height = Camera.main.orthographicSize * 2 * Camera.main.aspect;
+		float width = Camera.main.orthographicSize * 2 * Camera.main.aspect;
 		// Scales world units by 100, e.g. 16 units become a width of 1600.
-		float newSize = height * 100;
+		float newSize = width * 100;
 		
-		(GetComponent(typeof(RectTransform)) as RectTransform).sizeDelta = (GetComponent(typeof(RectTransform)) as RectTransform).sizeDelta = new Vector2 (newSize, (GetComponent(typeof(RectTransform)) as RectTransform).sizeDelta.y);
+		GetComponent<RectTransform>().sizeDelta = new Vector2 (newSize, GetComponent<RectTransform>().sizeDelta.y);
 	}
 }

@@ -23,12 +23,12 @@ public class HighScoreTextUpdate : MonoBehaviour
 	
 	public void Start()
 	{
-		thisText = GetComponentInChildren(typeof(Text)) as Text;
+		thisText = GetComponentInChildren<Text>();
 		
 		activeColor = new Color32(255, 196, 0, 255);
 		inactiveColor = new Color32(96, 125, 139, 255);
 		
-		foreach (Image item in GetComponentsInChildren(typeof(Image)))
+		foreach (Image item in GetComponentsInChildren<Image>())
 		{
 			if (item.gameObject.name == "icon")
 			{
@@ -43,12 +43,12 @@ public class HighScoreTextUpdate : MonoBehaviour
 		
 		if (GameObject.Find("light_and_menu_controller") != null)
 		{
-			menuRef	= GameObject.Find("light_and_menu_controller").GetComponent(typeof(MenuRefController)) as MenuRefController;
+			menuRef	= GameObject.Find("light_and_menu_controller").GetComponent<MenuRefController>();
 		}
 		
 		if (GameObject.Find("GameManager") != null)
 		{
-			calc = GameObject.Find("GameManager").GetComponent(typeof(Calculator)) as Calculator;
+			calc = GameObject.Find("GameManager").GetComponent<Calculator>();
 		}
 	}
 	
@@ -65,7 +65,7 @@ public class HighScoreTextUpdate : MonoBehaviour
 			// menu entries are hidden.
 			if (Mathf.Approximately(highestScore, 0) || Mathf.Approximately(highestScore, -9999))
 			{
-				(GetComponent(typeof(Animator)) as Animator).SetBool("isStatusIrrelevant", true);
+				GetComponent<Animator>().SetBool("isStatusIrrelevant", true);
 				menuRef.endMenuAnimator.SetBool("hideHighscore", true);
 				menuRef.startMenuAnimator.SetBool("hideHighscore", true);
 			}
@@ -74,7 +74,7 @@ public class HighScoreTextUpdate : MonoBehaviour
 			// last score matches a real best.
 			if ((Mathf.Approximately(highestScore, lastHighScore)) && (!Mathf.Approximately(highestScore, 0)) && (!Mathf.Approximately(highestScore, -9999)))
 			{
-				(GetComponent(typeof(Animator)) as Animator).SetBool("isStatusActive", true);
+				GetComponent<Animator>().SetBool("isStatusActive", true);
 			}
 			
 			// Infinite distances are written as symbols instead of the float's own text.

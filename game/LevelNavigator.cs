@@ -33,7 +33,7 @@ public class LevelNavigator : MonoBehaviour
 		foreach (GameObject levelBtn in GameObject.FindGameObjectsWithTag(TagLibrary.levelBtn))
 		{
 			int levelId = 0;
-			if (Int32.TryParse(levelBtn.GetComponentInChildren(typeof(Text)).GetComponent<Text>().text, out levelId))
+			if (Int32.TryParse(levelBtn.GetComponentInChildren<Text>().text, out levelId))
 			{
 				if (MainGameControl.cameFromLevel == levelId)
 				{
@@ -44,16 +44,16 @@ public class LevelNavigator : MonoBehaviour
 		
 		LevelTransitioner.transitioner.FadeIn();
 		
-		if (GetComponent(typeof(MenuController)) as MenuController != null)
+		if (GetComponent<MenuController>() != null)
 		{
-			menuController = GetComponent(typeof(MenuController)) as MenuController;
+			menuController = GetComponent<MenuController>();
 		}
 		
-		if (Camera.main.gameObject.GetComponent(typeof(SmartMenuController)) as SmartMenuController != null)
+		if (Camera.main.gameObject.GetComponent<SmartMenuController>() != null)
 		{
 			// Only the camera is checked, but the component is fetched from this object, so this
 			// can stay null.
-			smartMenuController = GetComponent(typeof(SmartMenuController)) as SmartMenuController;
+			smartMenuController = GetComponent<SmartMenuController>();
 		}
 	}
 
@@ -118,7 +118,7 @@ public class LevelNavigator : MonoBehaviour
 	{
 		if (!wasFingerMoved)
 		{
-			String luiString = gameObject.GetComponentInChildren(typeof(Text)).GetComponent<Text>().text;
+			String luiString = gameObject.GetComponentInChildren<Text>().text;
 			int luiInt = new int();
 			// A label that fails to parse leaves 0, which leads to the level selector.
 			Int32.TryParse(luiString, out luiInt);
@@ -172,7 +172,7 @@ public class LevelNavigator : MonoBehaviour
 	/// </summary>
 	public virtual void SetTransformOfTransition()
 	{
-		(Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)) as LevelSelectCameraMover).StopCamera();
+		Camera.main.gameObject.GetComponent<LevelSelectCameraMover>().StopCamera();
 		Vector3 rectPos = LevelTransitioner.transitioner.thisRect.position;
 		rectPos.x = this.transform.position.x;
 		rectPos.y = this.transform.position.y;
@@ -189,7 +189,7 @@ public class LevelNavigator : MonoBehaviour
 	/// </summary>
 	public virtual void SetTransformOfTransition(Vector3 thisPos)
 	{
-		(Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)) as LevelSelectCameraMover).StopCamera();
+		Camera.main.gameObject.GetComponent<LevelSelectCameraMover>().StopCamera();
 		Vector3 rectPos = LevelTransitioner.transitioner.thisRect.position;
 		rectPos.x = thisPos.x;
 		rectPos.y = thisPos.y;

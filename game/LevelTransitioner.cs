@@ -69,7 +69,7 @@ public class LevelTransitioner : MonoBehaviour {
 
         if (GameObject.Find("GameManager") != null) {
             // Assumes the GameManager in the scene carries a Celebration component.
-            AudioMixerSnapshot snap = (GameObject.Find("GameManager").GetComponent(typeof(Celebration)) as Celebration).snapNoCelebrate;
+            AudioMixerSnapshot snap = GameObject.Find("GameManager").GetComponent<Celebration>().snapNoCelebrate;
             snap.TransitionTo(1);
         }
     }
@@ -84,7 +84,7 @@ public class LevelTransitioner : MonoBehaviour {
 
     public IEnumerator UpdateLoadDots() {
         if (GameObject.Find("loading_text_02") != null) {
-            dotsUI = GameObject.Find("loading_text_02").GetComponent(typeof(Text)) as Text;
+            dotsUI = GameObject.Find("loading_text_02").GetComponent<Text>();
             yield return StartCoroutine(UpdateLoadDotsCoroutine());
         }
     }

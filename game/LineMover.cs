@@ -26,7 +26,7 @@ public class LineMover : MonoBehaviour
 
 	public virtual void Start()
 	{
-		calcScript = (Calculator)GetComponent(typeof(Calculator));
+		calcScript = GetComponent<Calculator>();
 		lineCircles = new GameObject[2];
 		lineCircles[0] = GameObject.Find("circle_one");
 		lineCircles[1] = GameObject.Find("circle_two");
@@ -95,9 +95,9 @@ public class LineMover : MonoBehaviour
 						lineGuide.SetPosition(1, pointB);
 						lineCircles[0].transform.position = pointA;
 						lineCircles[1].transform.position = pointB;
-						if (!((UnityEngine.Renderer)lineGuide).enabled)
+						if (!lineGuide.enabled)
 						{
-							((UnityEngine.Renderer)lineGuide).enabled = true;
+							lineGuide.enabled = true;
 							lineCircles[0].SetActive(true);
 							lineCircles[1].SetActive(true);
 						}
@@ -125,14 +125,14 @@ public class LineMover : MonoBehaviour
 						// Each completed segment gets a new GameObject with its own permanent
 						// LineRenderer; these are not destroyed by the reset below.
 						gameObject = new GameObject();
-						linePositions = (LinePositions)gameObject.AddComponent(typeof(LinePositions));
-						lineRenderer = (LineRenderer)gameObject.AddComponent(typeof(LineRenderer));
+						linePositions = gameObject.AddComponent<LinePositions>();
+						lineRenderer = gameObject.AddComponent<LineRenderer>();
 						lineRenderer.positionCount = 2;
 						lineRenderer.startWidth = 0.1f;
 						lineRenderer.endWidth = 0.1f;
 						lineRenderer.SetPosition(0, vector3);
 						lineRenderer.SetPosition(1, vector5);
-						((UnityEngine.Renderer)lineRenderer).material = lineMaterial;
+						lineRenderer.material = lineMaterial;
 						lineRenderer.startColor = hitObjects[0].GetComponent<ColorDecider>().planetColor;
 						lineRenderer.endColor = hitObjects[2].GetComponent<ColorDecider>().planetColor;
 						string text = hitObjects[1].GetComponentInChildren<Text>().text;
@@ -156,7 +156,7 @@ public class LineMover : MonoBehaviour
 						if (calcScript.CheckForInBetweenOperator(vector3, vector5))
 						{
 							calcScript.ResetCalculator();
-							((UnityEngine.Renderer)lineGuide).enabled = false;
+							lineGuide.enabled = false;
 							lineCircles[0].SetActive(false);
 							lineCircles[1].SetActive(false);
 							pointA = new Vector3(0f, 0f, 999f);
@@ -169,7 +169,7 @@ public class LineMover : MonoBehaviour
 				// Lifting every finger resets the calculator and the guide, so an unfinished
 				// calculation is discarded.
 				calcScript.ResetCalculator();
-				((UnityEngine.Renderer)lineGuide).enabled = false;
+				lineGuide.enabled = false;
 				isIntegerHit = false;
 				lineCircles[0].SetActive(false);
 				lineCircles[1].SetActive(false);

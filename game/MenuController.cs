@@ -49,15 +49,13 @@ public class MenuController : MonoBehaviour
 
     public virtual void Start()
     {
-        if (Camera.main.gameObject.GetComponent(typeof(SmartMenuController)) != null)
-            smartMenuController = (SmartMenuController) Camera.main.gameObject
-                .GetComponent(typeof(SmartMenuController));
+        if (Camera.main.gameObject.GetComponent<SmartMenuController>() != null)
+            smartMenuController = Camera.main.gameObject.GetComponent<SmartMenuController>();
         if (GameObject.Find("light_and_menu_controller") != null)
-            menuRefs = (MenuRefController) GameObject.Find("light_and_menu_controller")
-                .GetComponent(typeof(MenuRefController));
+            menuRefs = GameObject.Find("light_and_menu_controller").GetComponent<MenuRefController>();
         if (menuRefs != null)
             gameManCalc = menuRefs.gameManCalc;
-        levelNavigator = (LevelNavigator) GetComponent(typeof(LevelNavigator));
+        levelNavigator = GetComponent<LevelNavigator>();
 
         currentScene = SceneManager.GetActiveScene();
         // Levels named "scene_" open on the start menu with the GUI disabled, except scene_01 to
@@ -217,9 +215,9 @@ public class MenuController : MonoBehaviour
             // The pivot follows the screen position so the menu grows toward the middle of the
             // screen.
             menuRefs.settingsParentTrans.pivot = pos;
-            ((MenuMover) menuRefs.settingsParentTrans.GetComponent(typeof(MenuMover))).startPos.y =
-                ((RectTransform) menuRefs.settingsParentTrans.GetComponent(typeof(RectTransform))).anchoredPosition.y;
-            ((MenuMover) menuRefs.settingsParentTrans.GetComponent(typeof(MenuMover))).canCreateSettingsMenu = true;
+            menuRefs.settingsParentTrans.GetComponent<MenuMover>().startPos.y =
+                menuRefs.settingsParentTrans.GetComponent<RectTransform>().anchoredPosition.y;
+            menuRefs.settingsParentTrans.GetComponent<MenuMover>().canCreateSettingsMenu = true;
             menuRefs.settingsAnimator.SetBool("showMenu", true);
             if (currentScene.name == "level_select")
                 ActivateThisOpaqueBg(menuRefs.opaqueBgSettings, menuRefs.opaqueBgSettingsTrans);
@@ -252,9 +250,8 @@ public class MenuController : MonoBehaviour
 
     public virtual void ToggleLvlSelCameraMovement()
     {
-        if (Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)) != null)
-            if (!((LevelSelectCameraMover) Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)))
-                .canMoveCamera)
+        if (Camera.main.gameObject.GetComponent<LevelSelectCameraMover>() != null)
+            if (!Camera.main.gameObject.GetComponent<LevelSelectCameraMover>().canMoveCamera)
                 EnableLvlSelCameraMovement();
             else
                 DisableLvlSelCameraMovement();
@@ -262,16 +259,14 @@ public class MenuController : MonoBehaviour
 
     public virtual void DisableLvlSelCameraMovement()
     {
-        if (Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)) != null)
-            ((LevelSelectCameraMover) Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover))).canMoveCamera =
-                false;
+        if (Camera.main.gameObject.GetComponent<LevelSelectCameraMover>() != null)
+            Camera.main.gameObject.GetComponent<LevelSelectCameraMover>().canMoveCamera = false;
     }
 
     public virtual void EnableLvlSelCameraMovement()
     {
-        if (Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover)) != null)
-            ((LevelSelectCameraMover) Camera.main.gameObject.GetComponent(typeof(LevelSelectCameraMover))).canMoveCamera =
-                true;
+        if (Camera.main.gameObject.GetComponent<LevelSelectCameraMover>() != null)
+            Camera.main.gameObject.GetComponent<LevelSelectCameraMover>().canMoveCamera = true;
     }
 
     public virtual void ActivateThisMenu(Animator thisAnimator)
@@ -310,8 +305,8 @@ public class MenuController : MonoBehaviour
 
     public virtual void DeActivateThisMenu(GameObject gmObj)
     {
-        if ((Animator) gmObj.GetComponent(typeof(Animator)) != null)
-            ((Animator) gmObj.GetComponent(typeof(Animator))).SetBool("showMenu", false);
+        if (gmObj.GetComponent<Animator>() != null)
+            gmObj.GetComponent<Animator>().SetBool("showMenu", false);
         if (gameManCalc != null)
             gameManCalc.UnpauseGame();
         EnableLvlSelCameraMovement();

@@ -27,8 +27,8 @@ public class MenuMover : MonoBehaviour
     {
         // The title collider is found by path, so the child names "menu_bg/menu_bg_title" must
         // stay as they are.
-        coll2d = (Collider2D) GameObject.Find(gameObject.name + "/menu_bg/" + "menu_bg_title").GetComponent(typeof(Collider2D));
-        rect = (RectTransform) GetComponent(typeof(RectTransform));
+        coll2d = GameObject.Find(gameObject.name + "/menu_bg/" + "menu_bg_title").GetComponent<Collider2D>();
+        rect = GetComponent<RectTransform>();
          // The settings parent gets startPos from MenuController when shown, as its position
          // changes each time.
          if (gameObject.name != "settings_menu_parent")

@@ -109,68 +109,68 @@ public class MenuRefController : MonoBehaviour {
 		// Every lookup is guarded, so a scene may lack any of these objects and the matching field
 		// simply stays null.
 		if (GameObject.Find ("GameManager") != null)
-			gameManCalc = GameObject.Find ("GameManager").GetComponent (typeof(Calculator)) as Calculator;
+			gameManCalc = GameObject.Find ("GameManager").GetComponent<Calculator> ();
 		if (GameObject.Find ("pause_button") != null) {
 			pauseButton = GameObject.Find ("pause_button");
-			pauseButtonImg = GameObject.Find ("pause_button").GetComponent (typeof(Image)) as Image;
+			pauseButtonImg = GameObject.Find ("pause_button").GetComponent<Image> ();
 		}
 		if (GameObject.Find ("options_button") != null)
 			lvlSettingsBtnAnimator = GameObject.Find ("options_button").GetComponent<Animator> ();
 		if (GameObject.Find ("2d camera prefab/top_menu_level_select/settings_button") != null)
 			lvlSelSettingsBtnAnimator = GameObject.Find ("2d camera prefab/top_menu_level_select/settings_button").GetComponent<Animator> ();
 		if (GameObject.Find ("restart_button") != null)
-			restartButtonImg = GameObject.Find ("restart_button").GetComponent (typeof(Image)) as Image;
+			restartButtonImg = GameObject.Find ("restart_button").GetComponent<Image> ();
 		if (GameObject.Find ("restart_button_onmenu") != null)
-			restartButtonImgOnMenu = GameObject.Find ("restart_button_onmenu").GetComponent (typeof(Image)) as Image;
+			restartButtonImgOnMenu = GameObject.Find ("restart_button_onmenu").GetComponent<Image> ();
 		if (GameObject.Find ("pausemenu") != null) {
-			gui = GameObject.Find ("pausemenu").GetComponent (typeof(Canvas)) as Canvas;
-			pauseMenuAnimator = GameObject.Find ("pausemenu").GetComponent (typeof(Animator)) as Animator;
+			gui = GameObject.Find ("pausemenu").GetComponent<Canvas> ();
+			pauseMenuAnimator = GameObject.Find ("pausemenu").GetComponent<Animator> ();
 		}
 		if (GameObject.Find ("start_menu_parent") != null)
-			startMenuAnimator = GameObject.Find ("start_menu_parent").GetComponent (typeof(Animator)) as Animator;
+			startMenuAnimator = GameObject.Find ("start_menu_parent").GetComponent<Animator> ();
 		if (GameObject.Find ("end_menu_parent") != null)
-			endMenuAnimator = GameObject.Find ("end_menu_parent").GetComponent (typeof(Animator)) as Animator;
+			endMenuAnimator = GameObject.Find ("end_menu_parent").GetComponent<Animator> ();
 		// Only the parent is checked; the background and paragraph objects are assumed to exist
 		// whenever the parent does, or the lookup throws.
 		if (GameObject.Find ("out_of_lives_parent") != null) {
-			outOfLivesMenuAnimator = GameObject.Find ("out_of_lives_parent").GetComponent (typeof(Animator)) as Animator;
-			opaqueBgLives = GameObject.Find ("opaque_out_of_lives_bg").GetComponent (typeof(Animator)) as Animator;
+			outOfLivesMenuAnimator = GameObject.Find ("out_of_lives_parent").GetComponent<Animator> ();
+			opaqueBgLives = GameObject.Find ("opaque_out_of_lives_bg").GetComponent<Animator> ();
 			outOfLivesPara = GameObject.Find ("out_of_lives_paragraph").GetComponent<Text> ();
 		}
 		// Same rule as the lives menu: the parent's presence implies its background and paragraph
 		// exist.
 		if (GameObject.Find ("out_of_hints_parent") != null) {
-			outOfHintsMenuAnimator = GameObject.Find ("out_of_hints_parent").GetComponent (typeof(Animator)) as Animator;
-			opaqueBgHint = GameObject.Find ("opaque_out_of_hints_bg").GetComponent (typeof(Animator)) as Animator;
+			outOfHintsMenuAnimator = GameObject.Find ("out_of_hints_parent").GetComponent<Animator> ();
+			opaqueBgHint = GameObject.Find ("opaque_out_of_hints_bg").GetComponent<Animator> ();
 			outOfHintsPara = GameObject.Find ("out_of_hints_paragraph").GetComponent<Text> ();
 		}
 		if (GameObject.Find ("opaque_pausemenu_bg") != null) {
-			opaqueBgPauseMenu = GameObject.Find ("opaque_pausemenu_bg").GetComponent (typeof(Animator)) as Animator;
+			opaqueBgPauseMenu = GameObject.Find ("opaque_pausemenu_bg").GetComponent<Animator> ();
 			// Taken from the animator just found, so it is the same object's transform.
 			opaqueBgPauseMenuTrans = opaqueBgPauseMenu.GetComponent<Transform> ();
 		}
 		if (GameObject.Find ("opaque_start_bg") != null)
-			opaqueBgStart = GameObject.Find ("opaque_start_bg").GetComponent (typeof(Animator)) as Animator;
+			opaqueBgStart = GameObject.Find ("opaque_start_bg").GetComponent<Animator> ();
 		if (GameObject.Find ("settings_menu_parent") != null) {
-			settingsAnimator = GameObject.Find ("settings_menu_parent").GetComponent (typeof(Animator)) as Animator;
+			settingsAnimator = GameObject.Find ("settings_menu_parent").GetComponent<Animator> ();
 			settingsParentTrans = settingsAnimator.GetComponent<RectTransform> ();
 		}
 		if (GameObject.Find ("opaque_settings_bg") != null) {
-			opaqueBgSettings = GameObject.Find ("opaque_settings_bg").GetComponent (typeof(Animator)) as Animator;
+			opaqueBgSettings = GameObject.Find ("opaque_settings_bg").GetComponent<Animator> ();
 			opaqueBgSettingsTrans = opaqueBgSettings.GetComponent<Transform> ();
 		}
 		if (GameObject.Find ("current_score") != null)
-			score = GameObject.Find ("current_score").GetComponent (typeof(Canvas)) as Canvas;
+			score = GameObject.Find ("current_score").GetComponent<Canvas> ();
 		if (GameObject.Find ("credits_mask") != null)
-			menuScroller = GameObject.Find ("credits_mask").GetComponent (typeof(MenuScroller)) as MenuScroller;
+			menuScroller = GameObject.Find ("credits_mask").GetComponent<MenuScroller> ();
 		if (GameObject.Find ("top_menu_level") != null)
 			topMenuLvl = GameObject.Find ("top_menu_level");
 		if (GameObject.Find ("horoscope_menu_parent") != null)
-			horoMenuAnimator = GameObject.Find ("horoscope_menu_parent").GetComponent (typeof(Animator)) as Animator;
+			horoMenuAnimator = GameObject.Find ("horoscope_menu_parent").GetComponent<Animator> ();
 		if (GameObject.Find ("generative_menu_parent") != null)
-			generativeMenuAnimator = GameObject.Find ("generative_menu_parent").GetComponent (typeof(Animator)) as Animator;
+			generativeMenuAnimator = GameObject.Find ("generative_menu_parent").GetComponent<Animator> ();
 		if (GameObject.Find ("opaque_generative_bg") != null)
-			generativeBgAnimator = GameObject.Find ("opaque_generative_bg").GetComponent (typeof(Animator)) as Animator;
+			generativeBgAnimator = GameObject.Find ("opaque_generative_bg").GetComponent<Animator> ();
 		// Level scenes ("scene_" or "generative" in the name) need gui, topMenuLvl and
 		// horoMenuAnimator found above, and these named menus present; any missing one throws
 		// here.

@@ -17,7 +17,7 @@ public class PlanetAnimator : MonoBehaviour {
 	// Use this for initialization
 	public void Start () {
 		if (GameObject.Find("GameManager") != null)
-			calc = GameObject.Find("GameManager").GetComponent(typeof(Calculator)) as Calculator;
+			calc = GameObject.Find("GameManager").GetComponent<Calculator>();
 		animator = GetComponent<Animator>();
 		
 		SetNextAnimationTime();
@@ -46,13 +46,13 @@ public class PlanetAnimator : MonoBehaviour {
 				var calcResult = calc.GetCalcResult();
 				// This is true unless both zero and the high score are reached.
 				if (!calc.isZeroReached() || !calc.isHighScoreReached()) {
-					(gameObject.transform.parent.GetComponent(typeof(Animator)) as Animator).SetTrigger("shouldWobble");
+					gameObject.transform.parent.GetComponent<Animator>().SetTrigger("shouldWobble");
 				}
 			}
 		}
 	}
 	public void StartHinting() {
-		(gameObject.transform.parent.GetComponent(typeof(Animator)) as Animator).SetTrigger("shouldWobble");
+		gameObject.transform.parent.GetComponent<Animator>().SetTrigger("shouldWobble");
 
 		shouldHint = true;
 	}

@@ -17,8 +17,8 @@ public class SetRandomStar : MonoBehaviour {
 		// animDelay is reused: the inspector value is a maximum delay, and here it becomes an
 		// absolute start time. With 3 and Time.time 10, twinkling starts between 10 and 13.
 		animDelay = Time.time + Random.Range(0f, animDelay);
-		anim = GetComponent(typeof(Animator)) as Animator;
-		sprRenderer = GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+		anim = GetComponent<Animator>();
+		sprRenderer = GetComponent<SpriteRenderer>();
 		// The upper bound is exclusive for ints, so every sprite can be picked. An empty array
 		// throws here.
 		sprRenderer.sprite = spritesToChooseFrom[Random.Range(0, spritesToChooseFrom.Length)];

@@ -22,7 +22,7 @@ using UnityEngine.UI;
 	public Boo.Lang.ICallable bgFunc;
 	public TextMenuProps(GameObject thisMenu, string title, string paragraph, string but1Icon, string but2Text)
 	{
-		me = (GameObject)UnityEngine.Object.Instantiate(thisMenu);
+		me = UnityEngine.Object.Instantiate(thisMenu);
 		me.transform.parent = UnityEngine.Camera.main.transform;
 		thisTitle = title;
 		thisParagraph = paragraph;

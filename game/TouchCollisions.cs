@@ -12,9 +12,9 @@ public class TouchCollisions : MonoBehaviour {
   // Use this for initialization
   public virtual void Start() {
     GameManager = GameObject.Find("GameManager");
-    CalcScript = (Calculator) GameManager.GetComponent(typeof(Calculator));
+    CalcScript = GameManager.GetComponent<Calculator>();
 
-    coll2d = (Collider2D) GetComponent(typeof(Collider2D));
+    coll2d = GetComponent<Collider2D>();
   }
 
   // Update is called once per frame

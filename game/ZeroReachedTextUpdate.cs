@@ -34,7 +34,7 @@ public class ZeroReachedTextUpdate : MonoBehaviour
 		for (int index = 0; index < images.Length; index++) { Image image = images[index]; if (image.gameObject.name == "icon") thisIcon = image; if (image.gameObject.name == "button_bg") thisIconBg = image; }
         
 
-		if (GameObject.Find("GameManager") != null) calc = (Calculator)GameObject.Find("GameManager").GetComponent(typeof(Calculator));
+		if (GameObject.Find("GameManager") != null) calc = GameObject.Find("GameManager").GetComponent<Calculator>();
 	}
 
 	// Update is called once per frame
