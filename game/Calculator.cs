@@ -82,7 +82,7 @@ public class Calculator : MonoBehaviour
 		LineMoverScript = GetComponent<LineMover>();
 		celebration = GetComponent<Celebration>();
 		consoleText = GameObject.Find("score_text").GetComponent<Text>();
-		if ((GameObject.Find("top_menu_level/hint_button") != null))
+		if (GameObject.Find("top_menu_level/hint_button") != null)
 		{
 			hintButtonAnim = GameObject.Find("top_menu_level/hint_button").GetComponent<Animator>();
 		}
@@ -97,7 +97,7 @@ public class Calculator : MonoBehaviour
 		activeObjects = new UnityScript.Lang.Array();
 		restartBtnAnim = GameObject.Find("restart_button").GetComponent<Animator>();
 		// Three seconds after level start.
-		btnPopTime = (Time.time + 3);
+		btnPopTime = Time.time + 3;
 		highestScore = MainGameControl.control.GetHighestScoreById(levelId);
 		highScore = MainGameControl.control.GetHighScore();
 	}
@@ -114,7 +114,7 @@ public class Calculator : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		if (((GeneratorManager.genManager == null) || !GeneratorManager.genManager.isGenerating))
+		if ((GeneratorManager.genManager == null) || !GeneratorManager.genManager.isGenerating)
 		{
 			if (!areIntegersCounted)
 			{
@@ -143,18 +143,18 @@ public class Calculator : MonoBehaviour
 					}
 					
 					// The last scene in the build has no next level to unlock.
-					if ((levelId < (UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings - 1)))
+					if (levelId < (UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings - 1))
 					{
-						if ((MainGameControl.control.thisPlayerData.reachedLevel < (levelId + 1)))
+						if (MainGameControl.control.thisPlayerData.reachedLevel < (levelId + 1))
 						{
 							MainGameControl.control.updateNextLevel = true;
 							MainGameControl.control.updateZeroReached = true;
-							MainGameControl.control.thisPlayerData.reachedLevel = (levelId + 1);
+							MainGameControl.control.thisPlayerData.reachedLevel = levelId + 1;
 							MainGameControl.control.UpdateTotalScore();
 							MainGameControl.control.SavePlayerData();
 						}
 						
-						if ((MainGameControl.control.GetSolutionsFoundAmountById(levelId) == MainGameControl.control.solutionCount))
+						if (MainGameControl.control.GetSolutionsFoundAmountById(levelId) == MainGameControl.control.solutionCount)
 						{
 							MainGameControl.control.updateSolutionsFound = true;
 							New = true;
@@ -175,27 +175,27 @@ public class Calculator : MonoBehaviour
 						if (!GeneratorManager.genManager.shouldSetSeed)
 						{
 							Debug.Log("Increase scenesSinceDonationRequest");
-							MainGameControl.control.thisPlayerData.scenesSinceDonationRequest = (MainGameControl.control.thisPlayerData.scenesSinceDonationRequest + 1);
+							MainGameControl.control.thisPlayerData.scenesSinceDonationRequest = MainGameControl.control.thisPlayerData.scenesSinceDonationRequest + 1;
 						}
 						
 						GeneratorManager.genManager.shouldSetSeed = true;
 					}
 				}
 				
-				if ((isHighScoreReached() && shouldCelebrate))
+				if (isHighScoreReached() && shouldCelebrate)
 				{
 					// These three scenes never celebrate a high score; below they count as lost
 					// unless the high score is reached.
-					if ((!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_02")))
+					if (!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_02"))
 					{
-						if ((!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_03")))
+						if (!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_03"))
 						{
-							if ((!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_04")))
+							if (!(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_04"))
 							{
 								celebration.Celebrate();
 								shouldCelebrate = false;
 								PauseGame();
-								if ((MainGameControl.control.GetHighScoreById(levelId) != MainGameControl.control.GetHighestScoreById(levelId)))
+								if (MainGameControl.control.GetHighScoreById(levelId) != MainGameControl.control.GetHighestScoreById(levelId))
 								{
 									MainGameControl.control.updateHighestScore = true;
 								}
@@ -217,13 +217,13 @@ public class Calculator : MonoBehaviour
 					MainGameControl.control.UpdateTotalScore();
 				}
 				
-				if ((!isZeroReached() && !isHighScoreReached()))
+				if (!isZeroReached() && !isHighScoreReached())
 				{
 					PlayerHasLost();
 				}
 				else
 				{
-					if ((!isHighScoreReached() && ((UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_02") || (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_03") || (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_04"))))
+					if (!isHighScoreReached() && ((UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_02") || (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_03") || (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "scene_04")))
 					{
 						PlayerHasLost();
 					}
@@ -240,36 +240,36 @@ public class Calculator : MonoBehaviour
 			// Count-up animation: each tick moves calculatingInt by one whole step toward
 			// calcResult, or by the remaining fraction when less than one is left. From 0 toward 5
 			// the distance is -5, so it gains 1 per tick; toward 0.4 it jumps by 0.4 at once.
-			if ((Time.time > calculateTimer))
+			if (Time.time > calculateTimer)
 			{
 				// The first real result starts the count at 0.
-				if ((Mathf.Approximately(calculatingInt, calcResultNull) && !Mathf.Approximately(calcResult, calcResultNull)))
+				if (Mathf.Approximately(calculatingInt, calcResultNull) && !Mathf.Approximately(calcResult, calcResultNull))
 				{
 					calculatingInt = 0;
 				}
 				
-				float distanceBetweenNums = (calculatingInt - calcResult);
-				if ((distanceBetweenNums > 1f || Mathf.Approximately(distanceBetweenNums, 1f)))
+				float distanceBetweenNums = calculatingInt - calcResult;
+				if (distanceBetweenNums > 1f || Mathf.Approximately(distanceBetweenNums, 1f))
 				{
-					calculatingInt = (calculatingInt - 1);
+					calculatingInt = calculatingInt - 1;
 				}
 				else
 				{
-					if ((!(distanceBetweenNums <= 0) && !(distanceBetweenNums >= 1f)))
+					if (!(distanceBetweenNums <= 0) && !(distanceBetweenNums >= 1f))
 					{
-						calculatingInt = (calculatingInt - distanceBetweenNums);
+						calculatingInt = calculatingInt - distanceBetweenNums;
 					}
 					else
 					{
-						if ((distanceBetweenNums < -1f || Mathf.Approximately(distanceBetweenNums, -1f)))
+						if (distanceBetweenNums < -1f || Mathf.Approximately(distanceBetweenNums, -1f))
 						{
-							calculatingInt = (calculatingInt + 1);
+							calculatingInt = calculatingInt + 1;
 						}
 						else
 						{
-							if ((!(distanceBetweenNums >= 0) && !(distanceBetweenNums <= -1f)))
+							if (!(distanceBetweenNums >= 0) && !(distanceBetweenNums <= -1f))
 							{
-								calculatingInt = (calculatingInt + -distanceBetweenNums);
+								calculatingInt = calculatingInt + -distanceBetweenNums;
 							}
 						}
 					}
@@ -281,18 +281,18 @@ public class Calculator : MonoBehaviour
 				if (((!Mathf.Approximately(calcResult, calcResultNull) && !Mathf.Approximately(calculatingInt, calcResultNull)) && (Math.Abs(distanceBetweenNums) != 0)) 
 					&& shouldCount)
 				{
-					calculateTimer = (Time.time + (0.3f / Math.Abs(distanceBetweenNums)));
+					calculateTimer = Time.time + (0.3f / Math.Abs(distanceBetweenNums));
 					shouldCount = false;
 				}
 				else
 				{
 					if (Mathf.Approximately(calcResult, calculatingInt))
 					{
-						calculateTimer = (Time.time + 0.01f);
+						calculateTimer = Time.time + 0.01f;
 					}
 					else
 					{
-						calculateTimer = (Time.time + 0.01f);
+						calculateTimer = Time.time + 0.01f;
 					}
 				}
 			}
@@ -327,18 +327,18 @@ public class Calculator : MonoBehaviour
 							{
 								// "#.00" drops the leading zero, so 0.75 becomes ".75" and gets a
 								// "0" prefixed, giving "0.75".
-								if (((calculatingInt < 1) && (calculatingInt > 0)))
+								if ((calculatingInt < 1) && (calculatingInt > 0))
 								{
-									calculatingString = ("0" + calculatingInt.ToString("#.00"));
+									calculatingString = "0" + calculatingInt.ToString("#.00");
 								}
 								else
 								{
 									// For -0.5, "#.00" gives "-.50"; the minus is cut off and "-0"
 									// put back, giving "-0.50".
-									if (((calculatingInt > -1) && (calculatingInt < 0)))
+									if ((calculatingInt > -1) && (calculatingInt < 0))
 									{
 										calculatingString = calculatingInt.ToString("#.00");
-										calculatingString = ("-0" + calculatingString.Substring(1, (calculatingString.Length - 1)));
+										calculatingString = "-0" + calculatingString.Substring(1, (calculatingString.Length - 1));
 									}
 									else
 									{
@@ -351,11 +351,11 @@ public class Calculator : MonoBehaviour
 				}
 			}
 			
-			if ((consoleText != null))
+			if (consoleText != null)
 			{
 				// The text is only written when it changed, so the label is not rebuilt every
 				// frame.
-				if (((consoleText.text != calculatingString) && (calculatingString != calcResultNull.ToString())))
+				if ((consoleText.text != calculatingString) && (calculatingString != calcResultNull.ToString()))
 				{
 					consoleText.text = calculatingString;
 				}
@@ -375,11 +375,11 @@ public class Calculator : MonoBehaviour
 		{
 			for (int i = 0; i < activeObjects.Length; i++)
 			{
-				if ((activeObjects[i].tag == TagLibrary.integer))
+				if (activeObjects[i].tag == TagLibrary.integer)
 				{
 					activeObjects[i].GetComponent<ColorDecider>().SetFailVoice();
 					activeObjects[i].GetComponent<ColorDecider>().shouldPlayFailVoice = true;
-					voiceIndex = (voiceIndex + 1);
+					voiceIndex = voiceIndex + 1;
 				}
 			}
 			
@@ -396,23 +396,23 @@ public class Calculator : MonoBehaviour
 	public virtual void CheckIfSolutionIsNew()
 	{
 		string levelSolutionsFound = string.Empty;
-		if (((MainGameControl.control.thisPlayerData.solutionsFound.Length > levelId) && (MainGameControl.control.thisPlayerData.solutionsFound[levelId] != string.Empty)))
+		if ((MainGameControl.control.thisPlayerData.solutionsFound.Length > levelId) && (MainGameControl.control.thisPlayerData.solutionsFound[levelId] != string.Empty))
 		{
-			levelSolutionsFound = (levelSolutionsFound + (MainGameControl.control.thisPlayerData.solutionsFound[levelId] + ":"));
+			levelSolutionsFound = levelSolutionsFound + (MainGameControl.control.thisPlayerData.solutionsFound[levelId] + ":");
 		}
 		else
 		{
-			levelSolutionsFound = (levelSolutionsFound + levelId);
-			levelSolutionsFound = (levelSolutionsFound + " | ");
+			levelSolutionsFound = levelSolutionsFound + levelId;
+			levelSolutionsFound = levelSolutionsFound + " | ";
 		}
 		
 		string solutionFound = string.Empty;
 		GameObject[] activeObjects = GetActiveObjects();
 		for (int i = 0; i < activeObjects.Length; i++)
 		{
-			if ((activeObjects[i].tag == TagLibrary.integer))
+			if (activeObjects[i].tag == TagLibrary.integer)
 			{
-				solutionFound = (solutionFound + Regex.Replace(activeObjects[i].transform.position.ToString(), " ", string.Empty));
+				solutionFound = solutionFound + Regex.Replace(activeObjects[i].transform.position.ToString(), " ", string.Empty);
 			}
 		}
 		
@@ -425,7 +425,7 @@ public class Calculator : MonoBehaviour
 		bool IsTheSame = false;
 		for (int i = 0; i < allLevelSolutions.Length; i++)
 		{
-			if ((allLevelSolutions[i] == solutionFound))
+			if (allLevelSolutions[i] == solutionFound)
 			{
 				IsTheSame = true;
 			}
@@ -433,12 +433,12 @@ public class Calculator : MonoBehaviour
 		
 		if (!IsTheSame)
 		{
-			levelSolutionsFound = (levelSolutionsFound + solutionFound);
+			levelSolutionsFound = levelSolutionsFound + solutionFound;
 			MainGameControl.control.thisPlayerData.solutionsFound[levelId] = levelSolutionsFound;
 			// The count is taken before the new solution is added, yet is still right: on the
 			// first solution the stripped text is empty, Split returns one empty entry and the
 			// count becomes 1.
-			MainGameControl.control.thisPlayerData.solutionsFoundAmount[levelId] = ((levelId + ", ") + allLevelSolutions.Length);
+			MainGameControl.control.thisPlayerData.solutionsFoundAmount[levelId] = (levelId + ", ") + allLevelSolutions.Length;
 			MainGameControl.control.UpdateTotalScore();
 			MainGameControl.control.SavePlayerData();
 		}
@@ -451,7 +451,7 @@ public class Calculator : MonoBehaviour
 	/// </summary>
 	public virtual void AreThereNoMoreOptionsFromHere(GameObject fromObject, GameObject toObject)
 	{
-		if (((activeIntegers.length != (integersInLevel.Length - 1)) && (integersInLevel.Length != 2)))
+		if ((activeIntegers.length != (integersInLevel.Length - 1)) && (integersInLevel.Length != 2))
 		{
 			bool oneOptionLeft = false;
 			for (int i = 0; i < integersInLevel.Length; i++)
@@ -459,7 +459,7 @@ public class Calculator : MonoBehaviour
 				if ((!CheckIfIntegerIsActive(integersInLevel[i]) && (integersInLevel[i].GetInstanceID() != fromObject.GetInstanceID())) 
 					&& (integersInLevel[i].GetInstanceID() != toObject.GetInstanceID()))
 				{
-					if ((CheckForInBetweenOperator(toObject.transform.position, integersInLevel[i].transform.position) && !CheckForInBetweenInteger(toObject, integersInLevel[i])))
+					if (CheckForInBetweenOperator(toObject.transform.position, integersInLevel[i].transform.position) && !CheckForInBetweenInteger(toObject, integersInLevel[i]))
 					{
 						oneOptionLeft = true;
 					}
@@ -495,11 +495,10 @@ public class Calculator : MonoBehaviour
 		// their texts are joined in child order.
 		if (hitObject.transform.parent.name.Contains("fraction_number"))
 		{
-			int i = 0;
 			Text[] components = hitObject.transform.GetComponentsInChildren<Text>();
-			for (int n = components.Length; i < n ; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				hitText = (hitText + components[i].text);
+				hitText = hitText + components[i].text;
 			}
 		}
 		else
@@ -509,13 +508,13 @@ public class Calculator : MonoBehaviour
 		
 		if (((hitObject.tag == TagLibrary.integer) && !isGamePaused) && (hitObject.GetInstanceID() != lastHitObject.GetInstanceID()))
 		{
-			if (((firstIntStr == string.Empty) && (hitObject != firstIntObj)))
+			if ((firstIntStr == string.Empty) && (hitObject != firstIntObj))
 			{
 				// After the first link, only startObject, the end of the previous link, may begin
 				// the next one.
-				if (((startObject == null) || (startObject == hitObject)))
+				if ((startObject == null) || (startObject == hitObject))
 				{
-					if ((activeIntegers.length == 0))
+					if (activeIntegers.length == 0)
 					{
 						firstIntObj = hitObject;
 						voiceIndex = 1;
@@ -524,7 +523,7 @@ public class Calculator : MonoBehaviour
 					}
 					else
 					{
-						if ((!CheckIfIntegerIsActive(hitObject) || (hitObject == startObject)))
+						if (!CheckIfIntegerIsActive(hitObject) || (hitObject == startObject))
 						{
 							firstIntObj = hitObject;
 							firstIntStr = hitText;
@@ -534,11 +533,11 @@ public class Calculator : MonoBehaviour
 			}
 			else
 			{
-				if (((secondIntStr == string.Empty) && ((hitObject != secondIntObj) && (hitObject != firstIntObj))))
+				if ((secondIntStr == string.Empty) && ((hitObject != secondIntObj) && (hitObject != firstIntObj)))
 				{
-					if ((activeIntegers.length == 0))
+					if (activeIntegers.length == 0)
 					{
-						if ((CheckForInBetweenOperator(firstIntObj.transform.position, hitObject.transform.position) && !CheckForInBetweenInteger(firstIntObj, hitObject)))
+						if (CheckForInBetweenOperator(firstIntObj.transform.position, hitObject.transform.position) && !CheckForInBetweenInteger(firstIntObj, hitObject))
 						{
 							FinishConnection(hitObject, hitText);
 						}
@@ -547,7 +546,7 @@ public class Calculator : MonoBehaviour
 					{
 						if (!CheckIfIntegerIsActive(hitObject))
 						{
-							if ((CheckForInBetweenOperator(firstIntObj.transform.position, hitObject.transform.position) && !CheckForInBetweenInteger(firstIntObj, hitObject)))
+							if (CheckForInBetweenOperator(firstIntObj.transform.position, hitObject.transform.position) && !CheckForInBetweenInteger(firstIntObj, hitObject))
 							{
 								FinishConnection(hitObject, hitText);
 							}
@@ -568,7 +567,7 @@ public class Calculator : MonoBehaviour
 	public virtual void FinishConnection(GameObject hitObj, string hitText)
 	{
 		secondIntObj = hitObj;
-		voiceIndex = (voiceIndex + 1);
+		voiceIndex = voiceIndex + 1;
 		hitObj.GetComponent<ColorDecider>().shouldPlayVoice = true;
 		secondIntStr = hitText;
 		secondIntObj.GetComponent<ColorDecider>().MakeNexus();
@@ -579,7 +578,7 @@ public class Calculator : MonoBehaviour
 	
 	public virtual void TrackActiveInteger(GameObject givenInt)
 	{
-		if ((activeIntegers.length < 1))
+		if (activeIntegers.length < 1)
 		{
 			activeIntegers.Push(givenInt);
 			MakeObjectActiveColor(givenInt);
@@ -600,7 +599,7 @@ public class Calculator : MonoBehaviour
 	
 	public virtual void TrackActiveOperator(GameObject givenObject)
 	{
-		if ((activeObjects.length < 1))
+		if (activeObjects.length < 1)
 		{
 			activeObjects.Push(givenObject);
 		}
@@ -624,16 +623,16 @@ public class Calculator : MonoBehaviour
 	public virtual bool CheckIfIntegerIsActive(GameObject checkingInt)
 	{
 		bool isIntegerActive = false;
-		if ((activeIntegers != null && activeIntegers.length > 0))
+		if (activeIntegers != null && activeIntegers.length > 0)
 		{
 			for (int i = 0; i < activeIntegers.length; i++)
 			{
-				if ((checkingInt == activeIntegers[i]))
+				if (checkingInt == activeIntegers[i])
 				{
 					isIntegerActive = true;
 				}
 				
-				if ((i == (activeIntegers.length - 1)))
+				if (i == (activeIntegers.length - 1))
 				{
 					return isIntegerActive;
 				}
@@ -650,16 +649,16 @@ public class Calculator : MonoBehaviour
 	public virtual bool CheckIfObjectIsActive(GameObject checkingObj)
 	{
 		bool isObjectActive = false;
-		if ((activeObjects.length > 0))
+		if (activeObjects.length > 0)
 		{
 			for (int i = 0; i < activeObjects.length; i++)
 			{
-				if ((checkingObj == activeObjects[i]))
+				if (checkingObj == activeObjects[i])
 				{
 					isObjectActive = true;
 				}
 				
-				if ((i == (activeObjects.length - 1)))
+				if (i == (activeObjects.length - 1))
 				{
 					return isObjectActive;
 				}
@@ -681,22 +680,21 @@ public class Calculator : MonoBehaviour
 	{
 		Vector2 point1 = new Vector2(firstObject.x, firstObject.y);
 		Vector2 point2 = new Vector2(secondObject.x, secondObject.y);
-		Vector2 dir = (point1 - point2);
+		Vector2 dir = point1 - point2;
 		float distance = dir.magnitude;
-		Vector2 dirNorm = (dir / (distance * -1));
+		Vector2 dirNorm = dir / (distance * -1);
 		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, operatorLayerMask);
 		bool inbetween = false;
 		// Exactly one operator must lie between the tiles; two or more operators on the line do
 		// not count as a link.
-		if ((hit.Length == 1))
+		if (hit.Length == 1)
 		{
-			RaycastHit2D[] tempArray = hit;
-			for (int i = 0; i < tempArray.Length; i++)
+			for (int i = 0; i < hit.Length; i++)
 			{
-				RaycastHit2D tempRay = tempArray[i];
+				RaycastHit2D tempRay = hit[i];
 				if (tempRay.collider != null)
 				{
-					if ((tempRay.collider.gameObject.tag == TagLibrary.@operator))
+					if (tempRay.collider.gameObject.tag == TagLibrary.@operator)
 					{
 						inbetween = true;
 					}
@@ -723,23 +721,23 @@ public class Calculator : MonoBehaviour
 	{
 		Vector2 point1 = new Vector2(firstObject.transform.position.x, firstObject.transform.position.y);
 		Vector2 point2 = new Vector2(secondObject.transform.position.x, secondObject.transform.position.y);
-		Vector2 dir = (point1 - point2);
+		Vector2 dir = point1 - point2;
 		float distance = dir.magnitude;
-		Vector2 dirNorm = (dir / (distance * -1));
+		Vector2 dirNorm = dir / (distance * -1);
 		RaycastHit2D[] hit = Physics2D.RaycastAll(point1, dirNorm, distance, integerLayerMask);
 		bool inbetween = false;
-		if ((hit.Length > 0))
+		if (hit.Length > 0)
 		{
 			for (int i = 0; i < hit.Length; i++)
 			{
 				RaycastHit2D tempRay = hit[i];
 				if (tempRay.collider != null)
 				{
-					if ((tempRay.collider.gameObject.tag == TagLibrary.integer))
+					if (tempRay.collider.gameObject.tag == TagLibrary.integer)
 					{
 						// The end tiles themselves are also hit by the ray and must not count as
 						// blockers.
-						if (((tempRay.collider.gameObject != firstObject) && (tempRay.collider.gameObject != secondObject)))
+						if ((tempRay.collider.gameObject != firstObject) && (tempRay.collider.gameObject != secondObject))
 						{
 							inbetween = true;
 						}
@@ -767,11 +765,11 @@ public class Calculator : MonoBehaviour
 	{
 		Vector2 point1 = new Vector2(firstIntObj.transform.position.x, firstIntObj.transform.position.y);
 		Vector2 point2 = new Vector2(secondIntObj.transform.position.x, secondIntObj.transform.position.y);
-		Vector2 dir = (point1 - point2);
+		Vector2 dir = point1 - point2;
 		float distance = dir.magnitude;
-		Vector2 dirNorm = (dir / (distance * -1));
+		Vector2 dirNorm = dir / (distance * -1);
 		RaycastHit2D hit = Physics2D.Raycast(point1, dirNorm, distance, operatorLayerMask);
-		if (((hit.collider != null) && (hit.collider.gameObject.tag == TagLibrary.@operator)))
+		if ((hit.collider != null) && (hit.collider.gameObject.tag == TagLibrary.@operator))
 		{
 			operatorObj = hit.collider.gameObject;
 			@operator = operatorObj.transform.GetComponentInChildren<Text>().text;
@@ -817,13 +815,12 @@ public class Calculator : MonoBehaviour
 	public virtual string CreateFloatString(GameObject gmObj)
 	{
 		string returnString = string.Empty;
-		if (((gmObj.transform.parent != null) && gmObj.transform.parent.name.Contains("fraction_number")))
+		if ((gmObj.transform.parent != null) && gmObj.transform.parent.name.Contains("fraction_number"))
 		{
-			int i = 0;
 			Text[] components = gmObj.transform.GetComponentsInChildren<Text>();
-			for (int n = components.Length; i < n ; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				returnString = (returnString + components[i].text);
+				returnString = returnString + components[i].text;
 			}
 		}
 		else
@@ -859,9 +856,9 @@ public class Calculator : MonoBehaviour
 		{
 			string integerString = integerPart.Replace(numStr, string.Empty);
 			string fracString = fracPart.Replace(numStr, string.Empty);
-			if ((float.TryParse(integerString, out ipart) && float.TryParse(fracString, out fpart)))
+			if (float.TryParse(integerString, out ipart) && float.TryParse(fracString, out fpart))
 			{
-				parsedNumber = (ipart / fpart);
+				parsedNumber = ipart / fpart;
 			}
 		}
 		
@@ -873,48 +870,48 @@ public class Calculator : MonoBehaviour
 	/// </summary>
 	public virtual float CalculateResult(float firstNum, float secondNum, string @operator)
 	{
-		if ((@operator == "-"))
+		if (@operator == "-")
 		{
-			return (firstNum - secondNum);
+			return firstNum - secondNum;
 		}
 		else
 		{
-			if ((@operator == "+"))
+			if (@operator == "+")
 			{
-				return (firstNum + secondNum);
+				return firstNum + secondNum;
 			}
 			else
 			{
-				if ((@operator == "×"))
+				if (@operator == "×")
 				{
 					// Infinity × 0 would give NaN; here it gives 0.
-					if ((float.IsPositiveInfinity(firstNum) || float.IsNegativeInfinity(firstNum)))
+					if (float.IsPositiveInfinity(firstNum) || float.IsNegativeInfinity(firstNum))
 					{
-						if ((Mathf.Approximately(secondNum, 0)))
+						if (Mathf.Approximately(secondNum, 0))
 						{
 							return 0;
 						}
 					}
 					
-					if ((float.IsPositiveInfinity(secondNum) || float.IsNegativeInfinity(secondNum)))
+					if (float.IsPositiveInfinity(secondNum) || float.IsNegativeInfinity(secondNum))
 					{
-						if ((Mathf.Approximately(firstNum, 0)))
+						if (Mathf.Approximately(firstNum, 0))
 						{
 							return 0;
 						}
 					}
 					
-					return (firstNum * secondNum);
+					return firstNum * secondNum;
 				}
 				else
 				{
-					if ((@operator == "÷"))
+					if (@operator == "÷")
 					{
 						// Only 0 ÷ 0 is mapped to +infinity; any other x ÷ 0 follows float rules,
 						// e.g. 5 ÷ 0 = +infinity.
 						if (!((firstNum == 0) && (secondNum == 0)))
 						{
-							return (firstNum / secondNum);
+							return firstNum / secondNum;
 						}
 						else
 						{
@@ -923,36 +920,36 @@ public class Calculator : MonoBehaviour
 					}
 					else
 					{
-						if ((@operator == "%"))
+						if (@operator == "%")
 						{
-							return (firstNum % secondNum);
+							return firstNum % secondNum;
 						}
 						else
 						{
-							if ((@operator == "½"))
+							if (@operator == "½")
 							{
 								// Midpoint of the two numbers: ½ of 2 and 6 gives 4.
 								return Mathf.Lerp(firstNum, secondNum, 0.5f);
 							}
 							else
 							{
-								if ((@operator == "∆"))
+								if (@operator == "∆")
 								{
-									return (Math.Abs((firstNum - secondNum)));
+									return Math.Abs(firstNum - secondNum);
 								}
 								else
 								{
-									if ((@operator == "√"))
+									if (@operator == "√")
 									{
 										// The second number is the root degree: 8 √ 3 = 8^(1/3) =
 										// 2.
-										return (Mathf.Pow(firstNum, (1 / secondNum)));
+										return Mathf.Pow(firstNum, (1 / secondNum));
 									}
 									else
 									{
-										if ((@operator == "^"))
+										if (@operator == "^")
 										{
-											return (Mathf.Pow(firstNum, secondNum));
+											return Mathf.Pow(firstNum, secondNum);
 										}
 										else
 										{
@@ -978,7 +975,7 @@ public class Calculator : MonoBehaviour
 	/// </summary>
 	public virtual void ResetCalculator()
 	{
-		if (((firstIntStr != string.Empty) || (secondIntStr != string.Empty) || (@operator != string.Empty)))
+		if ((firstIntStr != string.Empty) || (secondIntStr != string.Empty) || (@operator != string.Empty))
 		{
 			firstIntStr = string.Empty;
 			@operator = string.Empty;
@@ -989,7 +986,7 @@ public class Calculator : MonoBehaviour
 		firstIntObj = emptyGmObj;
 		secondIntObj = emptyGmObj;
 		operatorObj = emptyGmObj;
-		calcString = ((firstIntStr + @operator) + secondIntStr);
+		calcString = (firstIntStr + @operator) + secondIntStr;
 	}
 	
 	public virtual void SetStartObject()
@@ -999,7 +996,7 @@ public class Calculator : MonoBehaviour
 	
 	public virtual GameObject GetFirstInt()
 	{
-		if ((firstIntStr != string.Empty))
+		if (firstIntStr != string.Empty)
 		{
 			return firstIntObj;
 		}
@@ -1011,7 +1008,7 @@ public class Calculator : MonoBehaviour
 	
 	public virtual GameObject GetSecondInt()
 	{
-		if ((secondIntStr != string.Empty))
+		if (secondIntStr != string.Empty)
 		{
 			return secondIntObj;
 		}
@@ -1053,12 +1050,12 @@ public class Calculator : MonoBehaviour
 	{
 		// Anything with magnitude below 0.00001 counts as zero, so float rounding such as 1e-7
 		// still wins.
-		return (Mathf.Approximately(calcResult, 0) || (Mathf.Abs(calcResult) < 0.00001f));
+		return Mathf.Approximately(calcResult, 0) || (Mathf.Abs(calcResult) < 0.00001f);
 	}
 	
 	public virtual bool isZeroReached(float thisNum)
 	{
-		return (Mathf.Approximately(thisNum, 0) || (Mathf.Abs(thisNum) < 0.00001f));
+		return Mathf.Approximately(thisNum, 0) || (Mathf.Abs(thisNum) < 0.00001f);
 	}
 	
 	public virtual bool isHighScoreReached()
@@ -1066,19 +1063,19 @@ public class Calculator : MonoBehaviour
 		float getHighScore = MainGameControl.control.GetHighestScoreById(levelId);
 		// Compares magnitudes, so -12 reaches a best score of 12. Two infinities also count as
 		// equal.
-		return (Mathf.Approximately(Math.Abs(calcResult), Math.Abs(getHighScore)) || (float.IsPositiveInfinity(Math.Abs(calcResult)) && float.IsPositiveInfinity(Math.Abs(getHighScore))));
+		return Mathf.Approximately(Math.Abs(calcResult), Math.Abs(getHighScore)) || (float.IsPositiveInfinity(Math.Abs(calcResult)) && float.IsPositiveInfinity(Math.Abs(getHighScore)));
 	}
 	
 	public virtual bool isHighScoreReachedPreviously()
 	{
 		float getHighestScore = MainGameControl.control.GetHighestScoreById(levelId);
 		float getHighScore = MainGameControl.control.GetHighScoreById(levelId);
-		return (Mathf.Approximately(Math.Abs(getHighScore), Math.Abs(getHighestScore)) || (float.IsPositiveInfinity(Math.Abs(getHighScore)) && float.IsPositiveInfinity(Math.Abs(getHighestScore))));
+		return Mathf.Approximately(Math.Abs(getHighScore), Math.Abs(getHighestScore)) || (float.IsPositiveInfinity(Math.Abs(getHighScore)) && float.IsPositiveInfinity(Math.Abs(getHighestScore)));
 	}
 	
 	public virtual GameObject GetStartObject()
 	{
-		if ((startObject != null))
+		if (startObject != null)
 		{
 			return startObject;
 		}
@@ -1092,7 +1089,7 @@ public class Calculator : MonoBehaviour
 	{
 		// Tiles are only counted once generation has finished; until then integersInLevelAmount
 		// stays 0.
-		return ((activeIntegers != null) && (activeIntegers.length == integersInLevelAmount));
+		return (activeIntegers != null) && (activeIntegers.length == integersInLevelAmount);
 	}
 	
 	public virtual GameObject[] GetActiveObjects()
