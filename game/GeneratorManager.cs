@@ -447,8 +447,6 @@ public class GeneratorManager : MonoBehaviour
 
         if (nearest <= 1 && nearest >= 0)
         {
-            number = 0;
-
             // For nearest 0.2, div is 5, so 0.37 becomes round(1.85)/5 = 0.4. A value of 0 would
             // divide by zero.
             float div = 1f / nearest;

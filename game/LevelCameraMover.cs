@@ -29,11 +29,11 @@ public class LevelCameraMover : MonoBehaviour
                 // Length is never negative, so the loop always runs.
                 if (hit.Length > -1)
                 {
-                    foreach (Collider2D vector2d in hit)
+                    foreach (Collider2D hitCollider in hit)
                     {
                         // A touch that starts on an integer blocks camera movement until all
                         // fingers lift. The flag resets only when touchCount is 0.
-                        if (vector2d.gameObject.tag == TagLibrary.integer)
+                        if (hitCollider.gameObject.tag == TagLibrary.integer)
                             shouldMoveCamera = false;
                     }
                 }

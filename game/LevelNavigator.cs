@@ -119,7 +119,7 @@ public class LevelNavigator : MonoBehaviour
 		if (!wasFingerMoved)
 		{
 			String luiString = gameObject.GetComponentInChildren<Text>().text;
-			int luiInt = new int();
+			int luiInt = 0;
 			// A label that fails to parse leaves 0, which leads to the level selector.
 			Int32.TryParse(luiString, out luiInt);
 			GoToThisLevel(luiInt);

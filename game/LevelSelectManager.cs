@@ -20,30 +20,26 @@ public class LevelSelectManager : MonoBehaviour
 	{
 		lvlBtns = GameObject.FindGameObjectsWithTag("Level Button");
 		levelReached = MainGameControl.control.thisPlayerData.reachedLevel;
-		int length = ((System.Array)lvlBtns).Length;
-		for (int i = 0; i < length; i++)
+		for (int i = 0; i < lvlBtns.Length; i++)
 		{
 			// The button's child Text must parse as an int; buttons whose label is not a number
 			// are left untouched.
 			if (int.TryParse(lvlBtns[i].GetComponentInChildren<Text>().text, out lvlBtnInt) && lvlBtnInt > levelReached)
 			{
 				lvlBtns[i].GetComponent<Button>().interactable = false;
-				Graphic component = lvlBtns[i].GetComponentInChildren<Text>();
-				component.color = inactiveTxtColor;
-				Image[] componentsInChildren = lvlBtns[i].GetComponentsInChildren<Image>();
-				int num = 0;
-				Image[] array = componentsInChildren;
-				for (int length2 = ((System.Array)array).Length; num < length2; num++)
+				lvlBtns[i].GetComponentInChildren<Text>().color = inactiveTxtColor;
+				Image[] images = lvlBtns[i].GetComponentsInChildren<Image>();
+				for (int j = 0; j < images.Length; j++)
 				{
 					// Keeps only the Image on the button object itself and hides every child
 					// Image, so a locked button shows its plain background without child artwork.
-					if (array[num].gameObject.GetInstanceID() != lvlBtns[i].GetInstanceID())
+					if (images[j].gameObject.GetInstanceID() != lvlBtns[i].GetInstanceID())
 					{
-						array[num].enabled = false;
+						images[j].enabled = false;
 					}
 					else
 					{
-						array[num].enabled = true;
+						images[j].enabled = true;
 					}
 				}
 			}

@@ -44,21 +44,19 @@ public class LineMover : MonoBehaviour
 		{
 			if (Input.touchCount > 0)
 			{
-				Vector3 vector = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
-				Vector2 point = new Vector2(vector.x, vector.y);
-				Collider2D[] array = Physics2D.OverlapPointAll(point);
+				Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+				Vector2 point = new Vector2(touchPos.x, touchPos.y);
+				Collider2D[] hitColliders = Physics2D.OverlapPointAll(point);
 				// Stays at the 999 sentinel unless the touch lands on an integer tile; with
 				// several overlapping integers, the last one in the overlap array wins.
-				Vector3 vector2 = new Vector3(0f, 0f, 999f);
-				if (array.Length > 0)
+				Vector3 integerPos = new Vector3(0f, 0f, 999f);
+				if (hitColliders.Length > 0)
 				{
-					int num = 0;
-					Collider2D[] array2 = array;
-					for (int length = ((System.Array)array2).Length; num < length; num++)
+					for (int i = 0; i < hitColliders.Length; i++)
 					{
-						if (array2[num].gameObject.tag == TagLibrary.integer)
+						if (hitColliders[i].gameObject.tag == TagLibrary.integer)
 						{
-							vector2 = array2[num].gameObject.transform.position;
+							integerPos = hitColliders[i].gameObject.transform.position;
 							// Not cleared when the finger leaves a tile, only when all touches
 							// end, so after the first integer hit the line keeps following the
 							// finger.
@@ -72,24 +70,24 @@ public class LineMover : MonoBehaviour
 					// it can no longer equal the sentinel.
 					if (pointA == new Vector3(0f, 0f, 999f))
 					{
-						pointA = new Vector3(vector2.x, vector2.y, 1f);
+						pointA = new Vector3(integerPos.x, integerPos.y, 1f);
 					}
 					else if (pointA != new Vector3(0f, 0f, 999f))
 					{
 						// On a second integer the end point snaps to it, but only if an operator
 						// lies between the two and no other integer sits between them; otherwise
 						// pointB keeps its previous value.
-						if (vector2 != new Vector3(0f, 0f, 999f) && calcScript.GetSecondInt() != null)
+						if (integerPos != new Vector3(0f, 0f, 999f) && calcScript.GetSecondInt() != null)
 						{
-							if (calcScript.CheckForInBetweenOperator(pointA, vector2) && !calcScript.CheckForInBetweenInteger(calcScript.GetFirstInt(), calcScript.GetSecondInt()))
+							if (calcScript.CheckForInBetweenOperator(pointA, integerPos) && !calcScript.CheckForInBetweenInteger(calcScript.GetFirstInt(), calcScript.GetSecondInt()))
 							{
-								pointB = new Vector3(vector2.x, vector2.y, 1f);
+								pointB = new Vector3(integerPos.x, integerPos.y, 1f);
 							}
 						}
 						else
 						{
 							// Away from any integer, the end of the line follows the finger.
-							pointB = new Vector3(vector.x, vector.y, 1f);
+							pointB = new Vector3(touchPos.x, touchPos.y, 1f);
 						}
 						lineGuide.SetPosition(0, pointA);
 						lineGuide.SetPosition(1, pointB);
@@ -110,28 +108,18 @@ public class LineMover : MonoBehaviour
 					GameObject[] hitObjects = calcScript.GetHitObjects();
 					if (hitObjects != null)
 					{
-						float x = hitObjects[0].transform.position.x;
-						Vector3 position = hitObjects[0].transform.position;
-						Vector3 vector3 = new Vector3(x, position.y, 1f);
-						float x2 = hitObjects[1].transform.position.x;
-						Vector3 position2 = hitObjects[1].transform.position;
-						Vector3 vector4 = new Vector3(x2, position2.y, 1f);
-						float x3 = hitObjects[2].transform.position.x;
-						Vector3 position3 = hitObjects[2].transform.position;
-						Vector3 vector5 = new Vector3(x3, position3.y, 1f);
-						GameObject gameObject = null;
-						LinePositions linePositions = null;
-						LineRenderer lineRenderer = null;
+						Vector3 firstPos = new Vector3(hitObjects[0].transform.position.x, hitObjects[0].transform.position.y, 1f);
+						Vector3 secondPos = new Vector3(hitObjects[2].transform.position.x, hitObjects[2].transform.position.y, 1f);
 						// Each completed segment gets a new GameObject with its own permanent
 						// LineRenderer; these are not destroyed by the reset below.
-						gameObject = new GameObject();
-						linePositions = gameObject.AddComponent<LinePositions>();
-						lineRenderer = gameObject.AddComponent<LineRenderer>();
+						GameObject segment = new GameObject();
+						segment.AddComponent<LinePositions>();
+						LineRenderer lineRenderer = segment.AddComponent<LineRenderer>();
 						lineRenderer.positionCount = 2;
 						lineRenderer.startWidth = 0.1f;
 						lineRenderer.endWidth = 0.1f;
-						lineRenderer.SetPosition(0, vector3);
-						lineRenderer.SetPosition(1, vector5);
+						lineRenderer.SetPosition(0, firstPos);
+						lineRenderer.SetPosition(1, secondPos);
 						lineRenderer.material = lineMaterial;
 						lineRenderer.startColor = hitObjects[0].GetComponent<ColorDecider>().planetColor;
 						lineRenderer.endColor = hitObjects[2].GetComponent<ColorDecider>().planetColor;
@@ -153,7 +141,7 @@ public class LineMover : MonoBehaviour
 						calcScript.SetStartObject();
 						// When the just-drawn segment crosses an operator, the guide is hidden and
 						// the start is reset, so the next drag starts from a fresh integer.
-						if (calcScript.CheckForInBetweenOperator(vector3, vector5))
+						if (calcScript.CheckForInBetweenOperator(firstPos, secondPos))
 						{
 							calcScript.ResetCalculator();
 							lineGuide.enabled = false;

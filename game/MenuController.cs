@@ -119,12 +119,11 @@ public class MenuController : MonoBehaviour
     /// </summary>
     public virtual void DeactivatePauseMenu()
     {
-        bool temp = true;
         menuRefs.gameManCalc.UnpauseGame();
         DeActivateThisOpaqueBg(menuRefs.opaqueBgPauseMenu, menuRefs.opaqueBgPauseMenuTrans);
         if (menuRefs.pauseMenuAnimator != null)
             menuRefs.pauseMenuAnimator.SetBool("showMenu", false);
-        if (menuRefs.settingsAnimator != null && menuRefs.settingsAnimator.GetBool("showMenu") == temp)
+        if (menuRefs.settingsAnimator != null && menuRefs.settingsAnimator.GetBool("showMenu"))
             ToggleSettingsMenu();
     }
 
@@ -239,9 +238,8 @@ public class MenuController : MonoBehaviour
             DeActivateThisOpaqueBg(menuRefs.opaqueBgSettings, menuRefs.opaqueBgSettingsTrans);
             // The credits scroll goes back to its lowest point, so the next opening starts at the
             // top of the credits.
-            var setMenuMy = menuRefs.menuScroller.minY;
             var newPos = menuRefs.menuScroller.scrollCont.localPosition;
-            newPos.y = setMenuMy;
+            newPos.y = menuRefs.menuScroller.minY;
             menuRefs.menuScroller.scrollCont.localPosition = newPos;
         }
 
@@ -485,11 +483,10 @@ public class MenuController : MonoBehaviour
         {
             Debug.Log("Use this hint!");
             var integers = GameObject.FindGameObjectsWithTag("Integer");
-            GameObject[] array = integers;
-            for (int i = 0, n = array.Length; i < n; i++)
+            for (int i = 0; i < integers.Length; i++)
             {
                 // Every object tagged "Integer" must have a PlanetAnimator, or this throws.
-                var singleInt = array[i].GetComponent<PlanetAnimator>();
+                var singleInt = integers[i].GetComponent<PlanetAnimator>();
                 if (singleInt.isHint == true)
                     singleInt.StartHinting();
             }

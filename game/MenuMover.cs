@@ -48,8 +48,8 @@ public class MenuMover : MonoBehaviour
                 canMoveMenu = true;
             if (thisTouch.phase == TouchPhase.Moved && canMoveMenu)
             {
-                Vector2 touchDeltaPosition2 = Input.GetTouch(0).deltaPosition;
-                rect.Translate(0, touchDeltaPosition2.y * speed, 0);
+                Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
+                rect.Translate(0, touchDeltaPosition.y * speed, 0);
             }
         }
         else if (Input.touchCount == 0)

@@ -44,10 +44,9 @@ public class MenuScroller : MonoBehaviour
             Vector3 mouse = Camera.main.ScreenToWorldPoint(thisTouch.position);
             Vector2 mousePos = new Vector2(mouse.x, mouse.y);
             Collider2D[] touchedColliders = Physics2D.OverlapPointAll(mousePos);
-            Collider2D[] array = touchedColliders;
-            for (int i = 0, n = array.Length; i < n; i++)
+            for (int i = 0; i < touchedColliders.Length; i++)
             {
-                Collider2D hitCollider = array[i];
+                Collider2D hitCollider = touchedColliders[i];
                 // Scrolling only starts with a touch beginning on "credits_mask" while credits
                 // show; lifting all fingers stops it.
                 if (hitCollider != null && hitCollider.gameObject.name == "credits_mask" &&
@@ -64,14 +63,14 @@ public class MenuScroller : MonoBehaviour
 
     public virtual void MoveCamera()
     {
-        Vector2 touchDeltaPosition2 = Input.GetTouch(0).deltaPosition;
+        Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
         // A step that would leave minY..maxY is skipped whole, so the content may stop short of a
         // limit on a fast swipe.
-        if (scrollCont.localPosition.y + touchDeltaPosition2.y * speed < minY)
+        if (scrollCont.localPosition.y + touchDeltaPosition.y * speed < minY)
             return;
-        if (scrollCont.localPosition.y + touchDeltaPosition2.y * speed > maxY)
+        if (scrollCont.localPosition.y + touchDeltaPosition.y * speed > maxY)
             return;
         //移动
-        scrollCont.Translate(0, touchDeltaPosition2.y * speed, 0);
+        scrollCont.Translate(0, touchDeltaPosition.y * speed, 0);
     }
 }

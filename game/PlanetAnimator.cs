@@ -43,7 +43,6 @@ public class PlanetAnimator : MonoBehaviour {
 		// Wobbles only on hint planets after StartHinting has been called.
 		if (nextAnimation < Time.time && isHint && shouldHint) {
 			if (!calc.AreAllIntegersActive()) {
-				var calcResult = calc.GetCalcResult();
 				// This is true unless both zero and the high score are reached.
 				if (!calc.isZeroReached() || !calc.isHighScoreReached()) {
 					gameObject.transform.parent.GetComponent<Animator>().SetTrigger("shouldWobble");

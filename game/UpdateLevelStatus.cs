@@ -41,7 +41,7 @@ public class UpdateLevelStatus : MonoBehaviour
 		// i keeps the status setup to the first frame only.
 		if (i == 0)
 		{
-			int thisLevel = default(int);
+			int thisLevel = 0;
 			// If the text does not parse, thisLevel stays 0.
 			int.TryParse(levelIdTxt.text, out thisLevel);
 
@@ -52,7 +52,7 @@ public class UpdateLevelStatus : MonoBehaviour
 
 			// The first matching branch wins. The level after the one just played takes precedence
 			// over the zero-reached update for the played level.
-			if (MainGameControl.control.updateNextLevel && thisLevel == (MainGameControl.cameFromLevel) + 1)
+			if (MainGameControl.control.updateNextLevel && thisLevel == MainGameControl.cameFromLevel + 1)
 			{
 				zeroReachedAnim.SetTrigger("isStatusIrrelevantTri");
 				shouldAnimateNextLevel = true;
@@ -124,7 +124,7 @@ public class UpdateLevelStatus : MonoBehaviour
 			{
 				multipleSolutionsAnim.SetTrigger("isStatusIrrelevantTri");
 			}
-			else if (solutionsFound == possibleSolutions && solutionsFound != 0 && solutionsFound != null && solutionsFound != -9999)
+			else if (solutionsFound == possibleSolutions && solutionsFound != 0 && solutionsFound != -9999)
 			{
 				if (MainGameControl.control.updateSolutionsFound && thisLevel == MainGameControl.cameFromLevel)
 				{
