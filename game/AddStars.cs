@@ -179,6 +179,4 @@ public class AddStars : MonoBehaviour {
   public virtual void SetMinY(float newMin) {
     minY = newMin;
   }
-
-  public virtual void Main() { }
 }

@@ -35,6 +35,4 @@ public class AutoRotate : MonoBehaviour {
     else if(RotAxis == RotAxes.x)
       transform.eulerAngles = new Vector3(transform.eulerAngles.x + rotateSpeed, 0, 0);
   }
-
-  public virtual void Main() { }
 }

@@ -41,6 +41,4 @@ public class BGItemController : MonoBehaviour {
     Quaternion q = Quaternion.AngleAxis(angle - 90, Vector3.forward);
     transform.rotation = q;
   }
-
-  public virtual void Main() { }
 }

@@ -75,32 +75,27 @@ public class MainGameControl : MonoBehaviour
 		// it with defaults and saves.
 		if (null == thisPlayerData.highScores)
 		{
-			string[] highScores = new string[SceneManager.sceneCountInBuildSettings];
-			thisPlayerData.highScores = highScores;
+			thisPlayerData.highScores = new string[SceneManager.sceneCountInBuildSettings];
 			ClearHighScores();
 		}
 		if (null == thisPlayerData.highestScores)
 		{
-			string[] highestScores = new string[SceneManager.sceneCountInBuildSettings];
-			thisPlayerData.highestScores = highestScores;
+			thisPlayerData.highestScores = new string[SceneManager.sceneCountInBuildSettings];
 			ClearHighestScores();
 		}
 		if (null == thisPlayerData.solutionsFound)
 		{
-			string[] solutionsFound = new string[SceneManager.sceneCountInBuildSettings];
-			thisPlayerData.solutionsFound = solutionsFound;
+			thisPlayerData.solutionsFound = new string[SceneManager.sceneCountInBuildSettings];
 			ClearSolutionsFound();
 		}
 		if (null == thisPlayerData.solutionsFoundAmount)
 		{
-			string[] solutionsFoundAmount = new string[SceneManager.sceneCountInBuildSettings];
-			thisPlayerData.solutionsFoundAmount = solutionsFoundAmount;
+			thisPlayerData.solutionsFoundAmount = new string[SceneManager.sceneCountInBuildSettings];
 			ClearSolutionsFoundAmount();
 		}
 		if (null == thisPlayerData.possibleSolutionsAmount)
 		{
-			string[] possibleSolutionsAmount = new string[SceneManager.sceneCountInBuildSettings];
-			thisPlayerData.possibleSolutionsAmount = possibleSolutionsAmount;
+			thisPlayerData.possibleSolutionsAmount = new string[SceneManager.sceneCountInBuildSettings];
 			ClearPossibleSolutionsAmount();
 		}
 		// When scenes were added to the build, the Update methods pad the saved arrays and keep
@@ -144,8 +139,7 @@ public class MainGameControl : MonoBehaviour
 			iapCon.OnProcessPurchase += RegisterDonation;
 		}
 		UpdateTotalScore();
-		// -1 is Unity's never-sleep value for the screen timeout.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	public virtual void InitializePlayerData()
@@ -228,22 +222,22 @@ public class MainGameControl : MonoBehaviour
 	/// </summary>
 	public virtual void UpdateTotalScore()
 	{
-		int num = 0;
+		int totalScore = 0;
 		// Scene index 5 is where counting starts; scenes below it are not counted.
 		for (int i = 5; i < SceneManager.sceneCountInBuildSettings; i++)
 		{
 			if (IsHighScoreReached(i))
 			{
-				num++;
+				totalScore++;
 			}
 			if (AreAllSolutionsFound(i))
 			{
-				num++;
+				totalScore++;
 			}
 		}
-		num += thisPlayerData.reachedLevel;
-		num--;
-		thisPlayerData.totalScore = num;
+		totalScore += thisPlayerData.reachedLevel;
+		totalScore--;
+		thisPlayerData.totalScore = totalScore;
 		SavePlayerData();
 	}
 
@@ -253,14 +247,14 @@ public class MainGameControl : MonoBehaviour
 		float highestScoreById = GetHighestScoreById(levelId);
 		// -9999 means no score saved. Magnitudes are compared, so a stored -12 counts as reaching
 		// 12; two infinite values count as equal because Approximately does not match infinities.
-		return (!Mathf.Approximately(highScoreById, -9999f) && (Mathf.Approximately(Math.Abs(highScoreById), Math.Abs(highestScoreById)) || (float.IsPositiveInfinity(Math.Abs(highScoreById)) && float.IsPositiveInfinity(Math.Abs(highestScoreById))))) ? true : false;
+		return !Mathf.Approximately(highScoreById, -9999f) && (Mathf.Approximately(Math.Abs(highScoreById), Math.Abs(highestScoreById)) || (float.IsPositiveInfinity(Math.Abs(highScoreById)) && float.IsPositiveInfinity(Math.Abs(highestScoreById))));
 	}
 
 	public virtual bool AreAllSolutionsFound(int levelId)
 	{
 		// Needs a parsed count equal to the possible count; -9999 (missing or unparsable) and a
 		// count of 1 never qualify.
-		return (GetSolutionsFoundAmountById(levelId) == GetPossibleSolutionsAmountById(levelId) && GetSolutionsFoundAmountById(levelId) != -9999 && GetSolutionsFoundAmountById(levelId) != 1) ? true : false;
+		return GetSolutionsFoundAmountById(levelId) == GetPossibleSolutionsAmountById(levelId) && GetSolutionsFoundAmountById(levelId) != -9999 && GetSolutionsFoundAmountById(levelId) != 1;
 	}
 
 	public virtual void UpdateHighScores()
@@ -276,7 +270,7 @@ public class MainGameControl : MonoBehaviour
 			{
 				// Entries are stored as "<buildIndex>, <value>"; the getters strip the leading
 				// "digits, " before parsing.
-				array[i] = i.ToString() + ", " + 0.ToString();
+				array[i] = i.ToString() + ", 0";
 			}
 		}
 		thisPlayerData.highScores = array;
@@ -361,7 +355,7 @@ public class MainGameControl : MonoBehaviour
 		thisPlayerData.highScores = array;
 		for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
 		{
-			thisPlayerData.highScores[i] = i.ToString() + ", " + 0.ToString();
+			thisPlayerData.highScores[i] = i.ToString() + ", 0";
 		}
 		SavePlayerData();
 	}
@@ -490,7 +484,7 @@ public class MainGameControl : MonoBehaviour
 		if (thisPlayerData.solutionsFound.Length > SceneManager.GetActiveScene().buildIndex && thisPlayerData.solutionsFound[SceneManager.GetActiveScene().buildIndex] != null)
 		{
 			string input = reg.Replace(thisPlayerData.solutionsFound[SceneManager.GetActiveScene().buildIndex], string.Empty);
-			result = input.Split(":"[0]);
+			result = input.Split(':');
 			return result;
 		}
 		// Returned only when the entry is missing or out of range, not when it is empty.

@@ -80,8 +80,4 @@ public class RateUsController : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

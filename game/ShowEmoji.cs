@@ -29,7 +29,7 @@ public class ShowEmoji : MonoBehaviour
         }
     }
 
-    private static char emSpace = (char) 0x200D;
+    private static char zeroWidthJoiner = (char) 0x200D;
     private static char varSelector = (char) 0xFE0F;
 
     string emoSep = "     ";
@@ -223,9 +223,9 @@ public class ShowEmoji : MonoBehaviour
                     currentEmojiString += charString;
                     i++;
                 }
-                else if (char.Parse(charString) == emSpace)
+                else if (char.Parse(charString) == zeroWidthJoiner)
                 {
-                    currentEmojiString += emSpace;
+                    currentEmojiString += zeroWidthJoiner;
                     i++;
                 }
                 else if (char.Parse(charString) == varSelector)

@@ -105,10 +105,6 @@ public class SmartMenuController : MonoBehaviour
 		donationMenu.UpdateUI();
 	}
 
-	public virtual void Main()
-	{
-	}
-
 	/// <summary>
 	/// Wraps a C# delegate as a Boo ICallable. Call always returns null.
 	/// </summary>

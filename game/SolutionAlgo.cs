@@ -353,6 +353,4 @@ public class SolutionAlgo : MonoBehaviour {
       MainGameControl.control.thisPlayerData.possibleSolutionsAmount[lvlId] = solutionCountUpdate;
     }
   }
-
-  public virtual void Main() { }
 }

@@ -39,6 +39,4 @@ public class TagLibrary: MonoBehaviour {
     else if(tags != this)
       Destroy(gameObject);
   }
-
-  public virtual void Main() { }
 }

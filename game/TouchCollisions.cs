@@ -36,6 +36,4 @@ public class TouchCollisions : MonoBehaviour {
       }
     }
   }
-
-  public virtual void Main() { }
 }

@@ -107,6 +107,4 @@ public class TutorialController : MonoBehaviour {
       tutStep++;
     }
   }
-
-  public virtual void Main() { }
 }

@@ -186,8 +186,4 @@ public class UpdateLevelStatus : MonoBehaviour
 		biggestDiffAnim.SetTrigger("isStatusIrrelevantTri");
 		multipleSolutionsAnim.SetTrigger("isStatusIrrelevantTri");
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -62,8 +62,4 @@ public class ZeroReachedTextUpdate : MonoBehaviour
             i++;
 		}
 	}
-
-    public virtual void Main()
-	{
-	}
 }
