@@ -23,15 +23,15 @@ public class CircleWaveMover : MonoBehaviour {
 		if (Input.touchCount == 1 && circleWave != null) {
 			thisTouch = Input.GetTouch(0);
 			var touchPos = Camera.main.ScreenToWorldPoint(thisTouch.position);
-			var visible = new Vector2(touchPos.x, touchPos.y);
+			var touchPoint = new Vector2(touchPos.x, touchPos.y);
 
 			// isWaving makes one press start only one ripple. It resets once the touch count is no
 			// longer exactly one.
-			if (coll2d == Physics2D.OverlapPoint(visible) && !isWaving && thisTouch.phase == TouchPhase.Began) {
+			if (coll2d == Physics2D.OverlapPoint(touchPoint) && !isWaving && thisTouch.phase == TouchPhase.Began) {
 				// Only x and y are moved. The ripple keeps its own z so its draw depth does not
 				// change.
-				circleWave.transform.position = new Vector3(visible.x, circleWave.transform.position.y, circleWave.transform.position.z);
-				circleWave.transform.position = new Vector3(circleWave.transform.position.x, visible.y, circleWave.transform.position.z);
+				circleWave.transform.position = new Vector3(touchPoint.x, circleWave.transform.position.y, circleWave.transform.position.z);
+				circleWave.transform.position = new Vector3(circleWave.transform.position.x, touchPoint.y, circleWave.transform.position.z);
 
 				circleWave.GetComponent<Animator>().SetTrigger("startWave");
 				isWaving = true;

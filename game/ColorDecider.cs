@@ -82,9 +82,9 @@ public class ColorDecider : MonoBehaviour {
 		if (Input.touchCount == 1 && !CalcScript.GetPauseStatus()) {
 			Touch thisTouch = Input.GetTouch(0);
 			var touchPos = Camera.main.ScreenToWorldPoint(thisTouch.position);
-			var visible = new Vector2(touchPos.x, touchPos.y);
+			var touchPoint = new Vector2(touchPos.x, touchPos.y);
 
-			if (coll2d == Physics2D.OverlapPoint(visible)) {
+			if (coll2d == Physics2D.OverlapPoint(touchPoint)) {
 				if (gameObject.tag == TagLibrary.integer) {
 			    	shouldFadeOut = false;
 			    	CalcScript.SendHitMessage(gameObject);

@@ -55,13 +55,13 @@ public class MenuScroller : MonoBehaviour
             }
 
             if (shouldMoveMenu)
-                MoveCamera();
+                MoveMenu();
         }
         else if (Input.touchCount == 0)
             shouldMoveMenu = false;
     }
 
-    public virtual void MoveCamera()
+    public virtual void MoveMenu()
     {
         Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
         // A step that would leave minY..maxY is skipped whole, so the content may stop short of a

@@ -1,5 +1,5 @@
-// Stand-in for Boo's runtime (Boo.Lang) and UnityScript's Array (UnityScript.Lang), which the
-// game's scripts compiled from UnityScript still call.
+// Stand-in for Boo's callable interface (Boo.Lang.ICallable) and UnityScript's Array
+// (UnityScript.Lang), which the game's scripts compiled from UnityScript still use.
 using System.Collections.Generic;
 
 namespace Boo.Lang
